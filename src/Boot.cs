@@ -10,7 +10,6 @@ using AStats;
 using UnityEngine;
 
 using Object = UnityEngine.Object;
-using Zenmetor.Plugins.AChartboost;
 using Zenmetor.Plugins.AZalvodor;
 
 /// <summary>

@@ -121,6 +121,7 @@ public class BootDevice : MonoBehaviour
 
 		string title = "NEW UPDATE AVAILABLE!";
         string message = "THE VERSION YOU HAVE INSTALLED IS OUT OF DATE. PLEASE GO TO THE APP STORE AND INSTALL THE LATEST VERSION OF THE GAME.";
+        ActivateUpdatePopup(title, message);
 	}
 
     private bool ShouldRemindAboutUpdate()

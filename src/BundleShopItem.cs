@@ -130,7 +130,7 @@ public class BundleShopItem : InventoryShopItem
 
         // Refreshes the store front if one is open with a group selected, so the bought items
         // update.
-        var cf = FindObjectOfType(typeof(CK2DVStoreFrontItemContainer)) as CK2DVStoreFrontItemContainer;
+        var cf = Object.FindObjectOfType(typeof(CK2DVStoreFrontItemContainer)) as CK2DVStoreFrontItemContainer;
         if (null == cf)
             return;
         if (cf.CurGroup == null)

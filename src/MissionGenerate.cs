@@ -1,4 +1,3 @@
-using Zenmetor.MissionSystemV2;
 using UnityEngine;
 
 /// <summary>

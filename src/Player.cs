@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Xml;
 
 using Zenmetor.RuntimeDataProtection;
-using GUIUtils;
 
 public partial class Player : MonoBehaviour
 {

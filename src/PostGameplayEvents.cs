@@ -59,7 +59,7 @@ public class PostGameplayEvents : MonoBehaviour
 
         // The daily bonus is checked only when the last mission has no objective result and no
         // endless type.
-        if (MissionScreen.MissionResult.None == Singleton.MissionManager.LastMissionObjectiveResult && MissionTemplateEndless.EndlessType.None == Singleton.MissionManager.LastMissionEndlessType)
+        if (MissionScreen.MissionResult.None == Singleton.MissionManager.LastMissionObjectiveResult && EndLessMissionType.None == Singleton.MissionManager.LastMissionEndlessType)
         {
             dailyBonusPopUps = DailyBonusManager.CheckToGetDailyBonus();
         }

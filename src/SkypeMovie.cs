@@ -1,4 +1,5 @@
 using UnityEngine;
+using Zenmetor.Plugins.AZalvodor;
 
 
 
@@ -11,7 +12,7 @@ public class SkypeMovie : SkypeScene
 	
 	private void Start()
 	{
-		if( AGlucnTools.Settings.GetChannel() != GlucnChannelType.kSDK || AGlucnTools.IAP.GetIsSdkSoundEnabled() )
+		if( AZalvodorTools.Settings.GetChannel() != ZalvodorChannelType.kSDK || AZalvodorTools.IAP.GetIsSdkSoundEnabled() )
 		{
 			Proceed();
 		}
@@ -27,7 +28,7 @@ public class SkypeMovie : SkypeScene
 		// Reset so a reused scene reports incomplete until played again.
 		_isComplete = false;
 		
-		if( AGlucnTools.Settings.GetChannel() != GlucnChannelType.kSDK || AGlucnTools.IAP.GetIsSdkSoundEnabled() )
+		if( AZalvodorTools.Settings.GetChannel() != ZalvodorChannelType.kSDK || AZalvodorTools.IAP.GetIsSdkSoundEnabled() )
 		{
 			Debug.Log( "Play movie: " + data.MovieFilename );
 			// The app pauses until the movie ends or a tap cancels it, so completion is set only

@@ -1,4 +1,3 @@
-using Package.Core;
 
 /// <summary>
 /// Singleton logger. Every store front message carries the name Package.StoreFront.

@@ -9,6 +9,8 @@ namespace UnityEngine
     {
         private Material _material;
 
+        public bool useLightProbes { get; set; }
+
         /// <summary>This renderer's own material, made on first use.</summary>
         public Material material
         {
@@ -22,6 +24,21 @@ namespace UnityEngine
                 return _material;
             }
             set { _material = value; }
+        }
+    }
+
+    /// <summary>The project's layer names; a name not seen before gets the next user layer.</summary>
+    public static class LayerMask
+    {
+        private static readonly List<string> _names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "" };
+
+        public static int NameToLayer(string layerName)
+        {
+            if (!_names.Contains(layerName))
+            {
+                _names.Add(layerName);
+            }
+            return _names.IndexOf(layerName);
         }
     }
 

@@ -511,6 +511,7 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name);
             go.activeSelf = source.activeSelf;
+            go.layer = source.layer;
             map[source] = go;
             map[source.transform] = go.transform;
             go.transform._parent = parent;

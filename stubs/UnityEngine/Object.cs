@@ -60,11 +60,13 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = (object)a == null || a.destroyed;
-            bool bNull = (object)b == null || b.destroyed;
-            if (aNull || bNull)
+            if ((object)a == null)
             {
-                return aNull && bNull;
+                return (object)b == null || b.destroyed;
+            }
+            if ((object)b == null)
+            {
+                return a.destroyed;
             }
             return ReferenceEquals(a, b);
         }
@@ -82,7 +84,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (o == null && other != null)
+            if ((object)o == null && other != null)
             {
                 return false;
             }
@@ -134,6 +136,8 @@ namespace UnityEngine
         {
             get { return GetComponent<Rigidbody>(); }
         }
+
+        public int layer { get; set; }
 
         /// <summary>Unity 3: only this object, not its children.</summary>
         public bool active

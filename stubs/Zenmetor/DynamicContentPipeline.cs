@@ -117,6 +117,7 @@ namespace Zenmetor.DynamicContentPipeline
                 }
             }
             List<CustomConfigs.DownloadableFile> files = new List<CustomConfigs.DownloadableFile>(CustomConfigs.files);
+            Debug.Log("DynamicContent: updating " + files.Count + " files from " + ContentSource);
             for (int i = 0; i < files.Count; i++)
             {
                 AssetBundleInfo info = new AssetBundleInfo();
@@ -137,6 +138,7 @@ namespace Zenmetor.DynamicContentPipeline
                 string directory = Path.GetDirectoryName(Path.GetFullPath(files[i].localFilename));
                 Directory.CreateDirectory(directory);
                 File.WriteAllBytes(files[i].localFilename, bytes);
+                Debug.Log("DynamicContent: " + files[i].abKey + " -> " + files[i].localFilename);
                 TextAsset asset = new TextAsset(bytes);
                 asset.name = Path.GetFileNameWithoutExtension(from);
                 info.assetBundle = asset;
@@ -144,6 +146,7 @@ namespace Zenmetor.DynamicContentPipeline
                 yield return null;
             }
             Progress = 1f;
+            Debug.Log("DynamicContent: update done");
             if (OnSuccess != null)
             {
                 OnSuccess();

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Added by Singleton.Init; nothing calls it yet.
+/// </summary>
+public class ScopeManager : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Type of Singleton.IAPProcessor; purchases are handled by IAPLoading.
+/// </summary>
+public class IAPProcessor
+{
+}

@@ -1,0 +1,4 @@
+public interface IShopConfigProvider
+{
+    ShopConfig shopConfig { get; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// What a SkypeScene shows.
+/// </summary>
+public class SkypeData
+{
+    public string MovieFilename;
+}

@@ -1,0 +1,7 @@
+namespace NAI
+{
+    public enum ExecutorResult
+    {
+        PeaceTimeEnded
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Hit collider on a human body part.
+/// </summary>
+public class HitTargetHuman : HitTarget
+{
+    public enum HitZone
+    {
+        Regular
+    }
+}

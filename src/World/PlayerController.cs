@@ -1,0 +1,55 @@
+using UnityEngine;
+
+/// <summary>
+/// The player's controller in a mission. Its head is the child "Head" (made when missing). Paused
+/// sounds resume once the world is no longer paused.
+/// </summary>
+public class PlayerController : MonoBehaviour
+{
+    private const float LOW_HP = 30f;
+
+    private Transform _head;
+
+    public bool SoundsPaused { get; private set; }
+    public int MedKitsUsed { get; private set; }
+
+    private void Awake()
+    {
+        _head = transform.FindChild("Head");
+        if (_head == null)
+        {
+            _head = new GameObject("Head").transform;
+            _head.parent = transform;
+            _head.localPosition = new Vector3(0f, 1.7f, 0f);
+        }
+    }
+
+    private void Update()
+    {
+        if (SoundsPaused && !World.IsPaused)
+        {
+            SoundsPaused = false;
+        }
+    }
+
+    public void PauseSounds()
+    {
+        SoundsPaused = true;
+    }
+
+    public bool IsLowHP()
+    {
+        return Singleton.Player.HP < LOW_HP;
+    }
+
+    public void OnUseMedKit()
+    {
+        MedKitsUsed++;
+        Debug.Log("PlayerController: medkit used, HP " + Singleton.Player.HP);
+    }
+
+    public Transform GetHeadTransform()
+    {
+        return _head;
+    }
+}

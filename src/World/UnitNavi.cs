@@ -1,0 +1,61 @@
+using UnityEngine;
+
+/// <summary>
+/// Moves a unit between navigation nodes at the unit's Speed. CurrentNode is the last node reached.
+/// </summary>
+public class UnitNavi
+{
+    private readonly Unit _unit;
+    private NavigationNode _target;
+
+    public UnitNavi(Unit unit)
+    {
+        _unit = unit;
+    }
+
+    public NavigationNode CurrentNode { get; private set; }
+
+    public bool IsMoving
+    {
+        get { return _target != null; }
+    }
+
+    public void MoveTo(NavigationNode node)
+    {
+        _target = node;
+    }
+
+    /// <summary>
+    /// Places the unit on the node at once, facing as the node does.
+    /// </summary>
+    public void WarpTo(NavigationNode node)
+    {
+        _target = null;
+        CurrentNode = node;
+        _unit.transform.position = node.transform.position;
+        _unit.transform.rotation = node.transform.rotation;
+    }
+
+    public void Stop()
+    {
+        _target = null;
+    }
+
+    public void Advance(float dt)
+    {
+        if (_target == null)
+        {
+            return;
+        }
+        Vector3 toTarget = _target.transform.position - _unit.transform.position;
+        float step = _unit.Speed * dt;
+        if (toTarget.magnitude > step)
+        {
+            _unit.transform.position = _unit.transform.position + toTarget.normalized * step;
+            return;
+        }
+        _unit.transform.position = _target.transform.position;
+        CurrentNode = _target;
+        _target = null;
+    }
+}
