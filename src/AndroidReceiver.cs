@@ -73,7 +73,7 @@ public class AndroidReceiver : MonoBehaviour
 	{
 		if (callbackHandler != null)
 		{
-			CallAndroidUtil.CallAndroid("ExcuteCallback, param is: " + param);
+			Debug.Log("ExcuteCallback, param is: " + param);
 			callbackHandler(param);
 			callbackHandler = null;
 		}

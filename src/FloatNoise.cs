@@ -74,11 +74,10 @@ public class NoiseRotation
 
     public NoiseRotation(float ax, float ay, float az, float period)
     {
-        // Limits are given in degrees but stored in radians, while Quaternion.Euler expects
-        // degrees; a 10 degree limit gives at most about 0.17 degrees.
-        this.ax = ax * Mathf.Deg2Rad;
-        this.ay = ay * Mathf.Deg2Rad;
-        this.az = az * Mathf.Deg2Rad;
+        // Limits are given and kept in degrees, as Quaternion.Euler expects.
+        this.ax = ax;
+        this.ay = ay;
+        this.az = az;
         this.period = period;
         this.source = this.target = this.current = Quaternion.identity;
     }

@@ -339,7 +339,7 @@ public class IAPLoading : MonoBehaviour {
 		
 		bool isTransactionFailed = !response.Equals("RESULT_USER_CANCELED");
 		CurrencyShopItem iapItem = _currentItem as CurrencyShopItem;
-		if(_currentItem != null) {
+		if(isTransactionFailed) {
 			Analytics.LogIAPFailed(iapItem, false, false);
 		}
 		else {

@@ -1,7 +1,8 @@
 using System.Xml;
 
 /// <summary>
-/// A grenade kind from the Weapons config; Type names a GrenadesPool.GrenadeType member.
+/// A grenade kind from the Weapons config; Type names a GrenadesPool.GrenadeType member. Its blast
+/// reaches units within Radius and deals them Damage.
 /// </summary>
 public class GrenadeType
 {
@@ -9,9 +10,15 @@ public class GrenadeType
     {
         ID = XmlHelper.GetStringAttribute(node, "id");
         Type = XmlHelper.GetStringAttribute(node, "type");
+        Radius = XmlHelper.GetFloatAttribute(node, "radius");
+        Damage = XmlHelper.GetFloatAttribute(node, "damage");
     }
 
     public string ID { get; private set; }
 
     public string Type { get; private set; }
+
+    public float Radius { get; private set; }
+
+    public float Damage { get; private set; }
 }

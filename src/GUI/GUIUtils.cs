@@ -60,9 +60,13 @@ public static class GUIUtils
         }));
     }
 
+    /// <summary>Shows a hidden object with all it holds; one already shown is left as it is.</summary>
     public static void MakeVisible(Component c)
     {
-        c.gameObject.SetActiveRecursively(true);
+        if (!c.gameObject.active)
+        {
+            c.gameObject.SetActiveRecursively(true);
+        }
     }
 
     public static void MakeInvisible(Component c)

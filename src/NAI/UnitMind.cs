@@ -9,14 +9,12 @@ namespace NAI
     public class UnitMind
     {
         private readonly Unit _unit;
+        private Executor _current;
 
         public UnitMind(Unit unit)
         {
             _unit = unit;
         }
-
-        public Executor Current { get; private set; }
-        public ExecutorResult? LastResult { get; private set; }
 
         public Unit GetUnit()
         {
@@ -28,27 +26,26 @@ namespace NAI
         /// </summary>
         public void Run(Executor executor)
         {
-            Current = executor;
+            _current = executor;
             Debug.Log("Unit " + _unit.name + " runs " + executor.GetName());
             executor.OnStart();
         }
 
         public void OnAnimationComplete(bool isReverse, string animName)
         {
-            if (Current != null)
+            if (_current != null)
             {
-                Current.OnAnimationComplete(isReverse, animName);
+                _current.OnAnimationComplete(isReverse, animName);
             }
         }
 
         internal void OnExecutorFinished(Executor executor, ExecutorResult result)
         {
-            if (executor != Current)
+            if (executor != _current)
             {
                 return;
             }
-            Current = null;
-            LastResult = result;
+            _current = null;
             Debug.Log("Unit " + _unit.name + ": " + executor.GetName() + " finished with " + result);
             if (result == ExecutorResult.PeaceTimeEnded)
             {

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A bullet trail drawn by a LineRenderer. Blink shows it between two points; by default it stays
-/// in place and fades out over m_trailTime. Subclasses change that through DoUpdate and DoBlink.
+/// A bullet trail drawn by a LineRenderer between StartPosition and EndPosition with Alpha. Blink
+/// shows it between two points and the frame's Update moves it on; subclasses say how through
+/// DoBlink and DoUpdate.
 /// </summary>
 public abstract class BulletTrail : MonoBehaviour
 {
@@ -34,24 +35,9 @@ public abstract class BulletTrail : MonoBehaviour
         DoBlink(first, last);
     }
 
-    public virtual void DoUpdate()
-    {
-        _trailTimeLeft -= Time.deltaTime;
-        if (_trailTimeLeft <= 0)
-        {
-            gameObject.active = false;
-            return;
-        }
-        SetAlpha(_trailTimeLeft / m_trailTime);
-    }
+    public abstract void DoUpdate();
 
-    protected virtual void DoBlink(Vector3 first, Vector3 last)
-    {
-        SetPos(first, last);
-        SetAlpha(1f);
-        _trailTimeLeft = m_trailTime;
-        gameObject.active = true;
-    }
+    protected abstract void DoBlink(Vector3 first, Vector3 last);
 
     public void SetPos(Vector3 start, Vector3 end)
     {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The player's controller in a mission. Its head is the child "Head" (made when missing). Paused
-/// sounds resume once the world is no longer paused.
+/// The player's controller in a mission. Its head is the child "Head" (made when missing); the
+/// player's grenades are thrown from it. Paused sounds resume once the world is no longer paused.
 /// </summary>
 public class PlayerController : MonoBehaviour
 {
@@ -51,5 +51,28 @@ public class PlayerController : MonoBehaviour
     public Transform GetHeadTransform()
     {
         return _head;
+    }
+
+    /// <summary>
+    /// Throws a grenade of the player's current kind forward from the head and uses one up; its
+    /// fuse runs from now.
+    /// </summary>
+    public HandGrenade ThrowGrenade()
+    {
+        GrenadeType type = Singleton.Player.CurrentGrenade;
+        HandGrenade grenade;
+        if (type.Type == GrenadesPool.GrenadeType.Flashbang.ToString())
+        {
+            grenade = new FlashbangGrenade(type);
+        }
+        else
+        {
+            grenade = new FragGrenade(type);
+        }
+        grenade.Load();
+        grenade.BindTo(_head);
+        grenade.Throw(_head);
+        Singleton.Player.GrenadeUsed();
+        return grenade;
     }
 }

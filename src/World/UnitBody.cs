@@ -20,11 +20,6 @@ public class UnitBody
         get { return _unit.transform.position + _unit.transform.rotation * _unit.ChestOffset; }
     }
 
-    public string CurrentAnimation
-    {
-        get { return _animation; }
-    }
-
     /// <summary>
     /// Starts an animation, replacing the current one (which then never completes).
     /// </summary>

@@ -15,11 +15,6 @@ public class UnitNavi
 
     public NavigationNode CurrentNode { get; private set; }
 
-    public bool IsMoving
-    {
-        get { return _target != null; }
-    }
-
     public void MoveTo(NavigationNode node)
     {
         _target = node;

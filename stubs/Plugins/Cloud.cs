@@ -46,9 +46,16 @@ public static class FileManager
         return Path.Combine(CloudPath, Path.GetFileName(localPath));
     }
 
+    /// <summary>Stand-in only: while true, the cloud does not answer FindFilePathInCloud.</summary>
+    public static bool Unanswered { get; set; }
+
     /// <summary>Finds the file by name in the cloud folder; Data is not read.</summary>
     public static void FindFilePathInCloud(string filename, Action<FileData> onComplete)
     {
+        if (Unanswered)
+        {
+            return;
+        }
         string path = ConvertLocalPathToCloudPath(filename);
         onComplete(new FileData(path, null, File.Exists(path)));
     }

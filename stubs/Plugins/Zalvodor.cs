@@ -16,7 +16,8 @@ namespace Zenmetor.Plugins.AZalvodor
 
     public enum ZalvodorPurchaseResult
     {
-        Success
+        Success,
+        Failed
     }
 }
 

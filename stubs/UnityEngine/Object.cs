@@ -255,7 +255,8 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.destroyed && Engine.Send(mb, methodName, new object[] { value }))
+                // As in the engine, a receiver with no parameter ignores the value.
+                if (mb != null && !mb.destroyed && (Engine.Send(mb, methodName, new object[] { value }) || Engine.Send(mb, methodName, new object[0])))
                 {
                     received = true;
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -8,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// Each test starts as a fresh run of the app on a fresh device: the last Singleton torn down by
-/// the boot scene's reload, a new scene, new storage folders, and no SDK subscribers left over.
+/// the boot scene's reload, a new scene, new storage folders, and no event subscribers left over.
 /// </summary>
 public abstract class GameTest
 {
@@ -26,7 +27,7 @@ public abstract class GameTest
         Application.persistentDataPath = Path.Combine(root, "persistent");
         Application.temporaryCachePath = Path.Combine(root, "cache");
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        foreach (Type type in typeof(AJavaTools.UI).Assembly.GetTypes())
+        foreach (Type type in typeof(AJavaTools.UI).Assembly.GetTypes().Concat(typeof(Singleton).Assembly.GetTypes()))
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             {
@@ -49,6 +50,7 @@ public abstract class GameTest
         Singleton.cloudLoadError = false;
         World.IsPaused = false;
         World.PeaceTime = true;
+        World.GetChallengesCompletedInGameplay().Clear();
         Debuger.isDebugMode = false;
     }
 
