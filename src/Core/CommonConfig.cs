@@ -14,7 +14,7 @@ public class CommonConfig : MonoBehaviour
 
     private void Awake()
     {
-        XmlNode root = Utils.LoadDynamicContentXmlDocument(Utils.GetConfigsCachePath(CONFIG_NAME))["commonConfigs"];
+        XmlNode root = Utils.LoadDynamicContentXmlDocument(CONFIG_NAME)["commonConfigs"];
         SoundQuietMultiplier = XmlHelper.GetFloatValue(root, "soundQuietMultiplier");
         SoundQuietFadeTime = XmlHelper.GetFloatValue(root, "soundQuietFadeTime");
         PlayerGrenadeDelay = XmlHelper.GetFloatValue(root, "playerGrenadeDelay");

@@ -1,19 +1,8 @@
-using System.Collections.Generic;
-using System.Xml;
 using UnityEngine;
 
 /// <summary>
-/// The magazines of the Weapons config.
+/// Added by Singleton.Init; nothing calls it yet.
 /// </summary>
 public class MagazineManager : MonoBehaviour
 {
-    private readonly List<Magazine> _magazines = new List<Magazine>();
-
-    private void Awake()
-    {
-        foreach (XmlNode node in WeaponManager.LoadConfigNodes("magazines/magazine"))
-        {
-            _magazines.Add(new Magazine(node));
-        }
-    }
 }

@@ -12,7 +12,7 @@ public class ProgressSystem : MonoBehaviour
 
     private void Awake()
     {
-        XmlDocument doc = Utils.LoadDynamicContentXmlDocument(Utils.GetConfigsCachePath(CommonConfig.CONFIG_NAME));
+        XmlDocument doc = Utils.LoadDynamicContentXmlDocument(CommonConfig.CONFIG_NAME);
         foreach (XmlNode node in doc.SelectNodes("commonConfigs/levels/level"))
         {
             _levelsXP.Add(XmlHelper.GetIntAttribute(node, "xp"));

@@ -54,15 +54,14 @@ public static class Utils
     }
 
     /// <summary>
-    /// The downloaded copy when present, else the default config of the same name. Takes a cache
-    /// path or a bare config name.
+    /// The downloaded copy of the config when present, else its default.
     /// </summary>
     public static XmlDocument LoadDynamicContentXmlDocument(string localFilename)
     {
-        string path = localFilename.EndsWith(".xml") ? localFilename : GetConfigsCachePath(localFilename);
+        string path = GetConfigsCachePath(localFilename);
         if (!File.Exists(path))
         {
-            return LoadXMLConfigFromAssetBundleAsXML(Path.GetFileNameWithoutExtension(path));
+            return LoadXMLConfigFromAssetBundleAsXML(localFilename);
         }
         XmlDocument doc = new XmlDocument();
         doc.Load(path);

@@ -1,15 +1,13 @@
-using System;
 using System.Xml;
 
 /// <summary>
-/// A firearm from the Weapons config (weapon @id, @nameId, @type). Its purchase is kept in the
-/// save as "Weapon.&lt;id&gt;.Purchased".
+/// A firearm from the Weapons config (weapon @id, @nameId). Its purchase is kept in the save as
+/// "Weapon.&lt;id&gt;.Purchased".
 /// </summary>
 public class Weapon
 {
     public enum EType
     {
-        BULLET,
         CHAIN,
         CHAIN_RED
     }
@@ -20,15 +18,11 @@ public class Weapon
     {
         Id = XmlHelper.GetIntAttribute(node, "id");
         NameId = XmlHelper.GetStringAttribute(node, "nameId");
-        string type = XmlHelper.GetStringAttribute(node, "type");
-        Type = type == string.Empty ? EType.BULLET : (EType)Enum.Parse(typeof(EType), type);
     }
 
     public int Id { get; private set; }
 
     public string NameId { get; private set; }
-
-    public EType Type { get; private set; }
 
     public bool Purchased
     {

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class WeaponManager : MonoBehaviour
 {
-    public const string CONFIG_NAME = "Weapons";
+    private const string CONFIG_NAME = "Weapons";
 
     private readonly Dictionary<int, Weapon> _weapons = new Dictionary<int, Weapon>();
     private readonly List<MeleeKillWeapon> _meleeWeapons = new List<MeleeKillWeapon>();
@@ -17,7 +17,7 @@ public class WeaponManager : MonoBehaviour
     /// </summary>
     internal static XmlNodeList LoadConfigNodes(string path)
     {
-        return Utils.LoadDynamicContentXmlDocument(Utils.GetConfigsCachePath(CONFIG_NAME)).SelectNodes("weaponsConfig/" + path);
+        return Utils.LoadDynamicContentXmlDocument(CONFIG_NAME).SelectNodes("weaponsConfig/" + path);
     }
 
     private void Awake()

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>Lines its active children up side by side, centred on its origin.</summary>
 public class AlignedParent : MonoBehaviour
 {
-    public float spacing = 2f;
+    private const float Spacing = 2f;
 
     public void UpdateChildren()
     {
@@ -18,7 +18,7 @@ public class AlignedParent : MonoBehaviour
                 count++;
             }
         }
-        float x = -(total + spacing * Mathf.Max(count - 1, 0)) / 2f;
+        float x = -(total + Spacing * Mathf.Max(count - 1, 0)) / 2f;
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
@@ -28,7 +28,7 @@ public class AlignedParent : MonoBehaviour
                 Vector3 position = child.localPosition;
                 position.x = x + width / 2f;
                 child.localPosition = position;
-                x += width + spacing;
+                x += width + Spacing;
             }
         }
     }

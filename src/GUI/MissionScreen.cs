@@ -3,8 +3,6 @@ public abstract class MissionScreen : ScreenBase
 {
     public enum MissionResult
     {
-        None,
-        Win,
-        Lose
+        None
     }
 }

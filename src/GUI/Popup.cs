@@ -25,7 +25,6 @@ public class Popup : MonoBehaviour
 
     public CloseType CloseBehaviour
     {
-        get { return _closeBehaviour; }
         set { _closeBehaviour = value; }
     }
 

@@ -19,7 +19,6 @@ public class ProgressRow : MonoBehaviour
     /// <summary>0-based page index.</summary>
     public int CurrentValue
     {
-        get { return _currentValue; }
         set
         {
             _currentValue = value;

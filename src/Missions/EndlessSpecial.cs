@@ -65,29 +65,9 @@ public class EndlessSpecial
         public DateTime End;
     }
 
-    public class EventList
-    {
-        private readonly List<EndlessSpecial> _items = new List<EndlessSpecial>();
-
-        public int Count
-        {
-            get { return _items.Count; }
-        }
-
-        public EndlessSpecial GetItem(int index)
-        {
-            return _items[index];
-        }
-
-        internal void Add(EndlessSpecial item)
-        {
-            _items.Add(item);
-        }
-    }
-
     private const float ROW_HEIGHT = 20f;
 
-    private static EventList _events = new EventList();
+    private static Utils.StoredList<EndlessSpecial> _events = new Utils.StoredList<EndlessSpecial>();
 
     private readonly string _id;
 
@@ -95,7 +75,7 @@ public class EndlessSpecial
 
     private readonly Dictionary<string, int> _discounts = new Dictionary<string, int>();
 
-    public static EventList Events
+    public static Utils.StoredList<EndlessSpecial> Events
     {
         get { return _events; }
     }
@@ -117,9 +97,9 @@ public class EndlessSpecial
     /// </summary>
     public static void Load()
     {
-        _events = new EventList();
-        XmlDocument doc = Utils.LoadDynamicContentXmlDocument(Utils.GetConfigsCachePath("EndlessSpecial"));
-        XmlDocument extraEnds = Utils.LoadDynamicContentXmlDocument(Utils.GetConfigsCachePath("EndlessSpecialExtraEnds"));
+        _events = new Utils.StoredList<EndlessSpecial>();
+        XmlDocument doc = Utils.LoadDynamicContentXmlDocument("EndlessSpecial");
+        XmlDocument extraEnds = Utils.LoadDynamicContentXmlDocument("EndlessSpecialExtraEnds");
         foreach (XmlNode node in doc.SelectNodes("endlessSpecial/event"))
         {
             EndlessSpecial specialEvent = new EndlessSpecial(node);

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The tutorial runs from a fresh save until Complete() is called; that is saved
-/// ("Tutorial.Completed").
+/// The tutorial runs until the save holds it as completed ("Tutorial.Completed").
 /// </summary>
 public class TutorialController : MonoBehaviour
 {
@@ -18,17 +17,5 @@ public class TutorialController : MonoBehaviour
     private void Awake()
     {
         _completed = StorageHelper.ReadBool(COMPLETED_KEY, false);
-    }
-
-    public void Complete()
-    {
-        if (_completed)
-        {
-            return;
-        }
-        _completed = true;
-        StorageManagerCached.WriteCached(COMPLETED_KEY, true);
-        TutorialAnalytics.TutorialFinished();
-        TutorialAnalytics.HookButtonsAfterTutorialFinished();
     }
 }

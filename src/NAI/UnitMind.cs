@@ -41,10 +41,6 @@ namespace NAI
 
         internal void OnExecutorFinished(Executor executor, ExecutorResult result)
         {
-            if (executor != _current)
-            {
-                return;
-            }
             _current = null;
             Debug.Log("Unit " + _unit.name + ": " + executor.GetName() + " finished with " + result);
             if (result == ExecutorResult.PeaceTimeEnded)

@@ -55,8 +55,6 @@ public class GrenadeShopItem : InventoryShopItem
         return true;
     }
 
-    public override string ShortClassName { get { return "Grenade"; } }
-
     public override void Give()
     {
         Singleton.Player.AddGrenades(gameId, amount);

@@ -44,8 +44,6 @@ public class MedkitShopItem : InventoryShopItem
         return true;
     }
 
-    public override string ShortClassName { get { return "Medkit"; } }
-
     public override void Give()
     {
         Singleton.Player.AddMedkits(amount);

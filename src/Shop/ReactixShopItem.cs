@@ -44,8 +44,6 @@ public class ReactixShopItem : InventoryShopItem
         return true;
     }
 
-    public override string ShortClassName { get { return "Reactix"; } }
-
     public override void Give()
     {
         Singleton.Player.ChangeReactixCount(amount);

@@ -44,8 +44,6 @@ public class ThrowingKnifeShopItem : InventoryShopItem
         return true;
     }
 
-    public override string ShortClassName { get { return "ThrowingKnife"; } }
-
     public override void Give()
     {
         Singleton.Player.ThrowingKnivesAmount += amount;

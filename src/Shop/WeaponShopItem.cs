@@ -1,15 +1,11 @@
 using System.Xml.Serialization;
 
 /// <summary>
-/// A weapon by its int id (gameid). slot "secondary" equips it as the secondary weapon, anything
-/// else as the primary one.
+/// A weapon by its int id (gameid); buying it equips it as the primary weapon.
 /// </summary>
 [XmlType("weaponItem")]
 public class WeaponShopItem : InventoryShopItem
 {
-    [XmlAttribute("slot")]
-    public string slot = string.Empty;
-
     public Weapon Weapon
     {
         get
@@ -19,8 +15,6 @@ public class WeaponShopItem : InventoryShopItem
     }
 
     public override string NameId { get { return nameId != string.Empty ? nameId : Weapon.NameId; } }
-
-    public override string ShortClassName { get { return "Weapon"; } }
 
     public override bool IsPurchaised()
     {
@@ -40,25 +34,7 @@ public class WeaponShopItem : InventoryShopItem
 
     public override void Equip()
     {
-        if (slot == "secondary")
-        {
-            Singleton.Player.SecondaryWeapon = Weapon;
-        }
-        else
-        {
-            Singleton.Player.PrimaryWeapon = Weapon;
-        }
-    }
-
-    public override void Override(ShopConfigItem destShopConfigItem)
-    {
-        base.Override(destShopConfigItem);
-        WeaponShopItem item = destShopConfigItem as WeaponShopItem;
-
-        if (slot != string.Empty)
-        {
-            item.slot = slot;
-        }
+        Singleton.Player.PrimaryWeapon = Weapon;
     }
 
     public override ShopConfigItem Clone()

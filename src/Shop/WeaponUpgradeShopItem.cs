@@ -31,8 +31,6 @@ public class WeaponUpgradeShopItem : InventoryShopItem
         }
     }
 
-    public override string ShortClassName { get { return "Upgrade"; } }
-
     public override bool IsPurchaised()
     {
         return StorageHelper.ReadBool(StorageKey, false);

@@ -21,15 +21,15 @@ public class NavNodeManager
     }
 
     /// <summary>
-    /// A random stealth ground spawn node; with onlyFree, none that a live unit stands on. Null
-    /// when there is none.
+    /// A random stealth ground spawn node, or null when there is none. The flag is not read: its
+    /// only caller passes false.
     /// </summary>
     public NavigationNode GetRandomStealthSpawnNodeGround(bool onlyFree)
     {
         List<NavigationNode> nodes = new List<NavigationNode>();
         foreach (NavigationNode node in Object.FindObjectsOfType(typeof(NavigationNode)))
         {
-            if (node.StealthSpawnGround && (!onlyFree || !IsOccupied(node)))
+            if (node.StealthSpawnGround)
             {
                 nodes.Add(node);
             }
@@ -62,17 +62,5 @@ public class NavNodeManager
         NavigationNode next = nodes[_attackSpawnIndex % nodes.Count];
         _attackSpawnIndex = (_attackSpawnIndex + 1) % nodes.Count;
         return next;
-    }
-
-    private static bool IsOccupied(NavigationNode node)
-    {
-        foreach (Unit unit in World.EnemiesManager.LiveUnits)
-        {
-            if (unit.GetNavi().CurrentNode == node)
-            {
-                return true;
-            }
-        }
-        return false;
     }
 }

@@ -11,7 +11,6 @@ public class PlayerController : MonoBehaviour
     private Transform _head;
 
     public bool SoundsPaused { get; private set; }
-    public int MedKitsUsed { get; private set; }
 
     private void Awake()
     {
@@ -44,7 +43,6 @@ public class PlayerController : MonoBehaviour
 
     public void OnUseMedKit()
     {
-        MedKitsUsed++;
         Debug.Log("PlayerController: medkit used, HP " + Singleton.Player.HP);
     }
 

@@ -20,17 +20,6 @@ public class UnitNavi
         _target = node;
     }
 
-    /// <summary>
-    /// Places the unit on the node at once, facing as the node does.
-    /// </summary>
-    public void WarpTo(NavigationNode node)
-    {
-        _target = null;
-        CurrentNode = node;
-        _unit.transform.position = node.transform.position;
-        _unit.transform.rotation = node.transform.rotation;
-    }
-
     public void Stop()
     {
         _target = null;

@@ -92,11 +92,6 @@ public class World : MonoBehaviour
         return _challengesCompletedInGameplay;
     }
 
-    private void Awake()
-    {
-        _instance = this;
-    }
-
     public void PlayerWasHitSomethingWithKnife(Unit target, HitParams p)
     {
         target.OnHit(p);

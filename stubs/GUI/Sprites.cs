@@ -1,5 +1,5 @@
 // Stand-in for the in-engine GUI toolkit's sprites and text: PackedSprite holds its width,
-// SpriteText holds its text and estimates its width from the text's length.
+// SpriteText holds its text and estimates its width as one unit a character.
 using UnityEngine;
 
 public class PackedSprite : Component
@@ -11,9 +11,6 @@ public class SpriteText : Component
 {
     private string _text = string.Empty;
 
-    /// <summary>Stand-in only: the width of one character, for the TotalWidth estimate.</summary>
-    public float characterWidth = 1f;
-
     public string Text
     {
         get { return _text; }
@@ -22,6 +19,6 @@ public class SpriteText : Component
 
     public float TotalWidth
     {
-        get { return _text.Length * characterWidth; }
+        get { return _text.Length; }
     }
 }

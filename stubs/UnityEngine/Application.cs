@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's application services: Application (paths as settings, level
-// loading, reachability), Time (driven by Engine.Tick), Input (keys set by the example or a test),
+// loading, reachability), Time (driven by Engine.Tick), Input (keys set by a test),
 // Debug (kept in Engine.Log), PlayerPrefs (a file under persistentDataPath), Screen, Caching,
 // Handheld, GUI and the Android Java bridge, which records and logs each call.
 using System;
@@ -333,12 +333,10 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class ContextMenu : Attribute
     {
+        /// <summary>An editor menu entry; there is no editor here.</summary>
         public ContextMenu(string itemName)
         {
-            menuItem = itemName;
         }
-
-        public string menuItem { get; private set; }
     }
 
     public class AndroidJavaObject : IDisposable

@@ -23,7 +23,6 @@ namespace UnityEngine
                 }
                 return _material;
             }
-            set { _material = value; }
         }
     }
 

@@ -171,12 +171,10 @@ namespace Zenmetor.DynamicContentPipeline
         /// <summary>Stand-in only, a setting: the forced update the next StartContentUpdate asks for.</summary>
         public static ForcedUpdateState State { get; set; }
 
-        /// <summary>Stand-in only, a setting: the store page GetUpdateURL gives.</summary>
-        public static string UpdateURL { get; set; } = "market://details?id=com.example.game";
-
+        /// <summary>The game's store page.</summary>
         public static string GetUpdateURL()
         {
-            return UpdateURL;
+            return "market://details?id=com.example.game";
         }
     }
 

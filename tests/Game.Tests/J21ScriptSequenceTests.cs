@@ -29,7 +29,9 @@ public class J21ScriptSequenceTests : GameTest
         Assert.Same(post, guard.GetSpawnNode());
 
         Unit unit = new GameObject("Guard").AddComponent<Unit>();
-        unit.GetNavi().WarpTo(post);
+        unit.transform.position = post.transform.position;
+        unit.GetNavi().MoveTo(post);
+        Run(1);
         unit.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
         guard.Start();
         Assert.Equal(120f, guard.CurrentTask.GetRotationAngle(unit), 3);

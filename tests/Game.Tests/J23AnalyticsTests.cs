@@ -75,7 +75,8 @@ public class J23AnalyticsTests : GameTest
         TutorialAnalytics.FirstMissionStart();
         Assert.Equal(1, LogCount("Kontagent.LogEvent(TUTORIAL_STEP, [st1, 01First mission start,"));
 
-        Singleton.Tutorial.Complete();
+        TutorialAnalytics.TutorialFinished();
+        TutorialAnalytics.HookButtonsAfterTutorialFinished();
         Assert.True(LogHas("[st1, 16Tutorial finished,"));
         for (int i = 1; i <= 5; i++)
         {
