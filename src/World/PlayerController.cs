@@ -20,6 +20,7 @@ public class PlayerController : MonoBehaviour
             _head = new GameObject("Head").transform;
             _head.parent = transform;
             _head.localPosition = new Vector3(0f, 1.7f, 0f);
+            _head.localRotation = Quaternion.identity;
         }
     }
 
@@ -53,10 +54,14 @@ public class PlayerController : MonoBehaviour
 
     /// <summary>
     /// Throws a grenade of the player's current kind forward from the head and uses one up; its
-    /// fuse runs from now.
+    /// fuse runs from now. With none of that kind left, nothing is thrown (null).
     /// </summary>
     public HandGrenade ThrowGrenade()
     {
+        if (Singleton.Player.GetCurrentGrenadesCount() <= 0)
+        {
+            return null;
+        }
         GrenadeType type = Singleton.Player.CurrentGrenade;
         HandGrenade grenade;
         if (type.Type == GrenadesPool.GrenadeType.Flashbang.ToString())

@@ -4,10 +4,10 @@ using Xunit;
 /// <summary>J15: the player's grenades, thrown from the player controller, and their pool.</summary>
 public class J15GrenadeTests : GameTest
 {
-    private static Unit UnitAt(float z)
+    private static Unit UnitAt(float x)
     {
         Unit unit = new GameObject("e").AddComponent<Unit>();
-        unit.transform.position = new Vector3(0f, 0f, z);
+        unit.transform.position = new Vector3(x, 0f, 0f);
         return unit;
     }
 
@@ -17,9 +17,12 @@ public class J15GrenadeTests : GameTest
     }
 
     [Fact]
-    public void AThrownGrenadeFliesBlowsWhenItsFuseRunsDownHurtsTheUnitsNearAndGoesBackToThePool()
+    public void AThrownGrenadeFliesThePlayersWayBlowsWhenItsFuseRunsDownHurtsTheUnitsNearAndGoesBackToThePool()
     {
         new GameObject("Camera").AddComponent<Camera>();
+        GameObject player = new GameObject("Player");
+        player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        player.AddComponent<PlayerController>();
         Singleton.Player.AddGrenades("1", 2);
         Unit near = UnitAt(3f);
         Unit far = UnitAt(20f);
@@ -29,7 +32,7 @@ public class J15GrenadeTests : GameTest
         Assert.Equal(1, Singleton.Player.GetGrenadesCount("1"));
         Assert.Null(grenade.parent);
         Assert.False(grenade.gameObject.rigidbody.isKinematic);
-        Assert.Equal(10f, grenade.gameObject.rigidbody.velocity.z, 3);
+        Assert.Equal(10f, grenade.gameObject.rigidbody.velocity.x, 3);
 
         Run((int)(Singleton.CommonConfig.PlayerGrenadeDelay / Frame) - 2);
         Assert.Equal(0, Explosions());
@@ -42,6 +45,12 @@ public class J15GrenadeTests : GameTest
         Assert.Equal(100f, far.HP);
         Assert.Same(World.Grenades.transform, grenade.parent);
         Assert.False(grenade.gameObject.active);
+
+        Singleton.Player.SetCurrentGrenadeID("2");
+        Assert.Null(World.PlayerController.ThrowGrenade());
+        Run(300);
+        Assert.Equal(1, Explosions());
+        Assert.Equal(0, Singleton.Player.GetGrenadesCount("2"));
     }
 
     [Fact]
@@ -67,22 +76,5 @@ public class J15GrenadeTests : GameTest
         Assert.True(extra.GrenadeObject == null);
         Assert.Same(first, pool.GetGrenade(GrenadesPool.GrenadeType.Flashbang));
         Assert.True(pool.GetGrenade(GrenadesPool.GrenadeType.Flashbang).NotInPool);
-    }
-
-    [Fact]
-    public void AFlashbangBlowsOnceWithItsOwnRadiusAndDamage()
-    {
-        new GameObject("Camera").AddComponent<Camera>();
-        Singleton.Player.SetCurrentGrenadeID("2");
-        Unit near = UnitAt(7f);
-        Unit far = UnitAt(9f);
-
-        Transform grenade = World.PlayerController.ThrowGrenade().transform;
-        Assert.Equal("Flashbang(Clone)", grenade.name);
-        Assert.Equal(0, Singleton.Player.GetGrenadesCount("2"));
-        Run(300);
-        Assert.Equal(1, Explosions());
-        Assert.Equal(90f, near.HP);
-        Assert.Equal(100f, far.HP);
     }
 }

@@ -1,4 +1,3 @@
-using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -36,10 +35,9 @@ public class J18MeleeTests : GameTest
     }
 
     [Fact]
-    public void AMagazineReadsItsNodeWithTheOptionalAttributesEmptyWhenAbsent()
+    public void TheMagazinesComeFromTheConfigWithTheOptionalAttributesEmptyWhenAbsent()
     {
-        XmlDocument weapons = Utils.LoadXMLConfigFromAssetBundleAsXML("Weapons");
-        Magazine rifle = new Magazine(weapons.SelectSingleNode("weaponsConfig/magazines/magazine[@id='2']"));
+        Magazine rifle = Singleton.MagazineManager.GetMagazineById(2);
         Assert.Equal(2, rifle.Id);
         Assert.Equal("RifleMagazine", rifle.DummyName);
         Assert.Equal(30, rifle.Capacity);
@@ -47,7 +45,7 @@ public class J18MeleeTests : GameTest
         Assert.Equal(5, rifle.Power);
         Assert.Equal("+10", rifle.CapacityParam);
 
-        Magazine pistol = new Magazine(weapons.SelectSingleNode("weaponsConfig/magazines/magazine[@id='1']"));
+        Magazine pistol = Singleton.MagazineManager.GetMagazineById(1);
         Assert.Equal(0, pistol.Power);
         Assert.Equal("", pistol.FullPrefab);
     }
