@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 public class GrenadeShopItem : InventoryShopItem
 {
     [XmlAttribute("amount")]
-    public int amount = 1;
+    public int? amount;
 
     private Action<int> _onAmountChanged;
 
@@ -57,7 +57,7 @@ public class GrenadeShopItem : InventoryShopItem
 
     public override void Give()
     {
-        Singleton.Player.AddGrenades(gameId, amount);
+        Singleton.Player.AddGrenades(gameId, amount ?? 1);
     }
 
     public override void Equip()
@@ -68,7 +68,10 @@ public class GrenadeShopItem : InventoryShopItem
     public override void Override(ShopConfigItem destShopConfigItem)
     {
         base.Override(destShopConfigItem);
-        ((GrenadeShopItem)destShopConfigItem).amount = amount;
+        if (amount.HasValue)
+        {
+            ((GrenadeShopItem)destShopConfigItem).amount = amount;
+        }
     }
 
     public override ShopConfigItem Clone()

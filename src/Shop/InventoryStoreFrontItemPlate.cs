@@ -7,6 +7,8 @@ using Zenmetor.Localization;
 /// </summary>
 public class InventoryStoreFrontItemPlate : StoreFrontItem
 {
+    private const string BUNDLE_DIALOG_PREFAB = "Assets/GUI/Prefabs/Store/BundlePackDialog.prefab";
+
     public override void Init(ShopConfigItem item)
     {
         Init(item, true, true);
@@ -43,7 +45,13 @@ public class InventoryStoreFrontItemPlate : StoreFrontItem
         BuyEquipEquippedHandler buyButton = Utils.FindComponent<BuyEquipEquippedHandler>(transform, "BuyButton");
         if (buyButton != null)
         {
-            if (showBuyButton)
+            if (showBuyButton && item is BundleShopItem)
+            {
+                // A bundle's plate opens the bundle's dialog, whose own BuyButton buys it.
+                GUIUtils.HookButton(buyButton.GetComponentInChildren<UIButton>(), () =>
+                    Utils.LoadAndInstantiateFromAssetBundles(BUNDLE_DIALOG_PREFAB).GetComponent<BundlePackDialog>().Init((BundleShopItem)item));
+            }
+            else if (showBuyButton)
             {
                 buyButton.Init(item);
             }

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 public class MedkitShopItem : InventoryShopItem
 {
     [XmlAttribute("amount")]
-    public int amount = 1;
+    public int? amount;
 
     private Action<int> _onAmountChanged;
 
@@ -46,13 +46,16 @@ public class MedkitShopItem : InventoryShopItem
 
     public override void Give()
     {
-        Singleton.Player.AddMedkits(amount);
+        Singleton.Player.AddMedkits(amount ?? 1);
     }
 
     public override void Override(ShopConfigItem destShopConfigItem)
     {
         base.Override(destShopConfigItem);
-        ((MedkitShopItem)destShopConfigItem).amount = amount;
+        if (amount.HasValue)
+        {
+            ((MedkitShopItem)destShopConfigItem).amount = amount;
+        }
     }
 
     public override ShopConfigItem Clone()

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 public class ReactixShopItem : InventoryShopItem
 {
     [XmlAttribute("amount")]
-    public int amount = 1;
+    public int? amount;
 
     private Action<int> _onAmountChanged;
 
@@ -46,13 +46,16 @@ public class ReactixShopItem : InventoryShopItem
 
     public override void Give()
     {
-        Singleton.Player.ChangeReactixCount(amount);
+        Singleton.Player.ChangeReactixCount(amount ?? 1);
     }
 
     public override void Override(ShopConfigItem destShopConfigItem)
     {
         base.Override(destShopConfigItem);
-        ((ReactixShopItem)destShopConfigItem).amount = amount;
+        if (amount.HasValue)
+        {
+            ((ReactixShopItem)destShopConfigItem).amount = amount;
+        }
     }
 
     public override ShopConfigItem Clone()

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 public class ThrowingKnifeShopItem : InventoryShopItem
 {
     [XmlAttribute("amount")]
-    public int amount = 1;
+    public int? amount;
 
     private Action<int> _onAmountChanged;
 
@@ -46,13 +46,16 @@ public class ThrowingKnifeShopItem : InventoryShopItem
 
     public override void Give()
     {
-        Singleton.Player.ThrowingKnivesAmount += amount;
+        Singleton.Player.ThrowingKnivesAmount += amount ?? 1;
     }
 
     public override void Override(ShopConfigItem destShopConfigItem)
     {
         base.Override(destShopConfigItem);
-        ((ThrowingKnifeShopItem)destShopConfigItem).amount = amount;
+        if (amount.HasValue)
+        {
+            ((ThrowingKnifeShopItem)destShopConfigItem).amount = amount;
+        }
     }
 
     public override ShopConfigItem Clone()

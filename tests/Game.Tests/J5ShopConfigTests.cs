@@ -68,7 +68,8 @@ public class J5ShopConfigTests : GameTest
         Directory.CreateDirectory(Path.GetDirectoryName(Utils.GetConfigsCachePath("Stores")));
         File.WriteAllText(Utils.GetConfigsCachePath("Stores"), stores.Replace("price=\"1500\"", "price=\"1400\""));
         File.WriteAllText(Utils.GetConfigsCachePath("StoresOverride"),
-            "<storesOverride><inventoryItem id=\"weapon_sniper\" price=\"4000\"/><inventoryItem id=\"no_such_item\" price=\"1\"/></storesOverride>");
+            "<storesOverride><inventoryItem id=\"weapon_sniper\" price=\"4000\"/><inventoryItem id=\"no_such_item\" price=\"1\"/>"
+            + "<grenadeItem id=\"grenade_flash\" price=\"350\"/></storesOverride>");
 
         Assert.Equal(1400f, Item<InventoryShopItem>("weapon_assault").price);
         WeaponShopItem sniper = Item<WeaponShopItem>("weapon_sniper");
@@ -78,6 +79,9 @@ public class J5ShopConfigTests : GameTest
         Assert.Equal("3", sniper.gameId);
         Assert.Equal(150f, Item<InventoryShopItem>("weapon_gauss").price);
         Assert.Null(Item<ShopConfigItem>("no_such_item"));
+        GrenadeShopItem flashbangs = Item<GrenadeShopItem>("grenade_flash");
+        Assert.Equal(350f, flashbangs.price);
+        Assert.Equal(3, flashbangs.amount);
 
         Singleton.WeaponManager.GetWeaponById(5).Purchase();
         Application.LoadLevel(0);

@@ -136,18 +136,22 @@ public class J6BuyingTests : GameTest
     }
 
     [Fact]
-    public void TheBundleDialogListsTheBundleAndBuyingItGivesItsItemsShowsThePopupAndRefreshesTheStore()
+    public void ABundlesStorePlateOpensItsDialogWhichListsTheBundleAndBuyingItGivesItsItemsShowsThePopupAndRefreshesTheStore()
     {
         Player p = Singleton.Player;
         Run(1);
-        BundleShopItem bundle = Item<BundleShopItem>("bundle_starter");
         CK2DVStoreFrontItemContainer store = new GameObject("Store").AddComponent<CK2DVStoreFrontItemContainer>();
         store.ShowGroup(Singleton.ShopConfig.rawGroups.Find(g => g.id == "bundles"));
         UIScrollList storeList = Utils.FindComponent<UIScrollList>(store.transform, "internal_UIScrollList");
         Assert.Equal(2, storeList.Count);
+        p.AddHardCurrency(30, Player.CurrencySource.Cheats);
+        int hard = p.HardCurrency;
 
-        Transform dialog = Utils.LoadAndInstantiateFromAssetBundles(bundle.FullPrefab).transform;
-        dialog.GetComponent<BundlePackDialog>().Init(bundle);
+        Transform bundlePlate = storeList.GetItem(0).transform;
+        Assert.Equal("STARTER BUNDLE", Text(bundlePlate, "Name"));
+        Utils.FindComponent<UIButton>(bundlePlate, "BuyButton").Press();
+        Assert.Equal(hard, p.HardCurrency);
+        Transform dialog = GameObject.Find("BundlePackDialog(Clone)").transform;
         UIScrollList plates = Utils.FindComponent<UIScrollList>(dialog, "ItemsList");
         Assert.Equal("STARTER BUNDLE", Text(dialog, "TitleText"));
         Assert.Equal(4, plates.Count);
@@ -158,8 +162,6 @@ public class J6BuyingTests : GameTest
         SpriteText medkits = Utils.FindComponent<SpriteText>(plates.GetItem(3).transform, "AmountCount");
         Assert.Equal("0", medkits.Text);
 
-        p.AddHardCurrency(30, Player.CurrencySource.Cheats);
-        int hard = p.HardCurrency;
         Utils.FindComponent<UIButton>(dialog, "BuyButton").Press();
         Assert.Equal(hard - 30, p.HardCurrency);
         Assert.Equal(3, p.PrimaryWeapon.Id);
