@@ -13,6 +13,8 @@ public static class GUIUtils
     private static Player _followedPlayer;
     private static int _knownLevel;
     private static Objective _specialShownFor;
+    private static Objective _starsShownFor;
+    private static Objective _challengesShownFor;
     private static object _shownClubReward;
 
     /// <summary>The sale item with the highest salePriority found by the last FindItemsOnSale.</summary>
@@ -158,10 +160,10 @@ public static class GUIUtils
         return true;
     }
 
-    /// <summary>Club stars come from the challenges completed in gameplay.</summary>
+    /// <summary>Club stars come from the challenges completed in gameplay; once per ended mission.</summary>
     public static bool WasStarsEarnedInGameplay()
     {
-        return WasChallengesCompletedInGameplay();
+        return ChallengesCompletedInEndedMission(ref _starsShownFor);
     }
 
     /// <summary>Once per reward the club gave for a new rank.</summary>
@@ -176,9 +178,21 @@ public static class GUIUtils
         return true;
     }
 
+    /// <summary>Once per ended mission.</summary>
     public static bool WasChallengesCompletedInGameplay()
     {
-        return World.GetChallengesCompletedInGameplay().Count > 0;
+        return ChallengesCompletedInEndedMission(ref _challengesShownFor);
+    }
+
+    private static bool ChallengesCompletedInEndedMission(ref Objective shownFor)
+    {
+        Objective ended = Singleton.Objective;
+        if (World.GetChallengesCompletedInGameplay().Count == 0 || ended == null || !ended.WasMissionResultSetted || ended == shownFor)
+        {
+            return false;
+        }
+        shownFor = ended;
+        return true;
     }
 
     /// <summary>The player's level passed OldLevel (the level before the first level-up not shown yet).</summary>

@@ -53,11 +53,15 @@ public class MissionManager : MonoBehaviour
         LastMissionObjectiveResult = MissionScreen.MissionResult.None;
     }
 
-    /// <summary>Marks the mission as running and loads its level (named like the mission id).</summary>
+    /// <summary>
+    /// Marks the mission as running, empties the challenges completed in the last gameplay and
+    /// loads its level (named like the mission id).
+    /// </summary>
     public void LoadActiveMission()
     {
         Debug.Log("[MissionManager] Loading mission " + ActiveMission.Id);
         Singleton.Stats.SetInMission(true);
+        World.GetChallengesCompletedInGameplay().Clear();
         Application.LoadLevel(ActiveMission.Id);
     }
 

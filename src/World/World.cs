@@ -85,7 +85,8 @@ public class World : MonoBehaviour
     }
 
     /// <summary>
-    /// The challenges completed during the last gameplay; whoever completes one adds it here.
+    /// The challenges completed during the last gameplay; whoever completes one adds it here, and
+    /// a gameplay's start empties it.
     /// </summary>
     public static List<Challenge> GetChallengesCompletedInGameplay()
     {

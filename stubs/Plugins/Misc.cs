@@ -1,20 +1,26 @@
-// Stand-in for small device bridges: local notifications (an enabled flag), the device integrity
-// check (a setting) and the outside chat service (logged).
+// Stand-in for small device bridges: local notifications (an enabled flag the device keeps across
+// launches, in a file under persistentDataPath), the device integrity check (a setting) and the
+// outside chat service (logged).
 using System;
+using System.IO;
 using UnityEngine;
 
 public static class ANotificationManager
 {
-    private static bool _enabled = true;
+    private static string FlagFile
+    {
+        get { return Path.Combine(Application.persistentDataPath, "notifications.txt"); }
+    }
 
+    /// <summary>True until SetEnabled(false).</summary>
     public static bool IsEnabled()
     {
-        return _enabled;
+        return !File.Exists(FlagFile) || bool.Parse(File.ReadAllText(FlagFile));
     }
 
     public static void SetEnabled(bool on)
     {
-        _enabled = on;
+        File.WriteAllText(FlagFile, on.ToString());
         Debug.Log("ANotificationManager.SetEnabled(" + on + ")");
     }
 }

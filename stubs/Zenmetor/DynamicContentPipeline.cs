@@ -1,7 +1,7 @@
 // Stand-in for the maker's dynamic content pipeline. The content server is a local folder
 // (DynamicContent.ContentSource): StartContentUpdate copies each registered AB-tested file from
 // it into the file's cache path, one file a frame, reporting Progress, then calls OnSuccess, or
-// OnFail when a file cannot be had. ForcedUpdate.State makes it ask for a forced update first.
+// OnFail when a file cannot be had. ForcedUpdate.State (a setting) makes it ask for a forced update first.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -168,8 +168,12 @@ namespace Zenmetor.DynamicContentPipeline
 
     public static class ForcedUpdate
     {
-        /// <summary>Stand-in only, a setting: the forced update the next StartContentUpdate asks for.</summary>
-        public static ForcedUpdateState State { get; set; }
+        /// <summary>
+        /// Stand-in only, a setting: the forced update the next StartContentUpdate asks for
+        /// (DYNAMIC_CONTENT_FORCED_UPDATE, "deprecated" or "obsolete"; unset: none).
+        /// </summary>
+        public static ForcedUpdateState State { get; set; } = (ForcedUpdateState)Enum.Parse(typeof(ForcedUpdateState),
+            Environment.GetEnvironmentVariable("DYNAMIC_CONTENT_FORCED_UPDATE") ?? "None", true);
 
         /// <summary>The game's store page.</summary>
         public static string GetUpdateURL()

@@ -34,8 +34,19 @@ public class BootTests : GameTest
         Assert.Null(GameObject.Find("NotificationsPrompt(Clone)"));
     }
 
+    private static void NewProcessOn(string persistentDataPath)
+    {
+        Application.LoadLevel(0);
+        Run(1);
+        Engine.Reset();
+        AJavaTools.Util.ResetSession();
+        Application.persistentDataPath = persistentDataPath;
+        LoadBootScene();
+        RunUntil(() => Application.loadedLevelName == "Intro");
+    }
+
     [Fact]
-    public void SecondRunAsksForNotificationsAndWaitsForTheAnswer()
+    public void SecondRunAsksForNotificationsAndWaitsForTheAnswerWhichLaterRunsKeep()
     {
         LoadBootScene();
         RunUntil(() => Application.loadedLevelName == "Intro");
@@ -51,6 +62,14 @@ public class BootTests : GameTest
         GameObject.Find("NotificationsPrompt(Clone)").transform.FindChild("NoButton").GetComponent<UIButton>().Press();
         RunUntil(() => Application.loadedLevelName == "Intro");
         Assert.False(ANotificationManager.IsEnabled());
+        Assert.False(Singleton.GameOptions.NotificationsEnable.Get());
+
+        // J9: the answer is the device's. A new process on a fresh device starts with notifications
+        // on; one on this device keeps the No.
+        string device = Application.persistentDataPath;
+        NewProcessOn(device + "-other");
+        Assert.True(Singleton.GameOptions.NotificationsEnable.Get());
+        NewProcessOn(device);
         Assert.False(Singleton.GameOptions.NotificationsEnable.Get());
     }
 

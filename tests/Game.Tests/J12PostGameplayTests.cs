@@ -61,26 +61,33 @@ public class J12PostGameplayTests : GameTest
     }
 
     [Fact]
-    public void EveryPopupIsCountedAndTheLevelUpThenTheMenusFollowTheLastOneClosed()
+    public void AGameplaysPopupsShowOnceEachCountedAndTheLevelUpThenTheMenusFollowTheLastOneClosed()
     {
+        World.GetChallengesCompletedInGameplay().Add(new Challenge("kills", "Kill 50 enemies", true));
+        Singleton.MissionManager.EndLessManager.SetMissionAsActive(EndLessMissionType.Ground);
+        Singleton.ObjectiveManager.CreateObjectiveByName(Singleton.MissionManager.ActiveMission.Objective);
+        Singleton.MissionManager.LoadActiveMission();
+        Run(1);
         World.GetChallengesCompletedInGameplay().Add(new Challenge("headshots", "Kill 10 enemies with headshots", true));
         Singleton.Player.AddXp(900);
+        Singleton.OnGameplayEnd();
         OpenPostGameplay();
-        Assert.Equal(4, OpenPopups());
+        Assert.Equal(3, OpenPopups());
 
         Button("FKCLevelupWindow(Clone)", "OkButton").Press();
         Run(2);
         PressOK("ChallengeCompleteDialog(Clone)");
-        Assert.Equal(3, OpenPopups());
+        Assert.Equal(2, OpenPopups());
         PressOK("FrequentKillerClub(Clone)");
         Assert.Equal(1, OpenPopups());
-        Utils.FindComponent<UIButton>(GameObject.Find("PopupWindow"), "OKButton").Press();
-        Run(2);
         Assert.Equal("LEVEL UP!", Utils.FindComponent<SpriteText>(GameObject.Find("PopupWindow"), "Title").Text);
         Assert.False(LogHas("LoadLevel"));
         Utils.FindComponent<UIButton>(GameObject.Find("PopupWindow"), "OKButton").Press();
         Run(1);
         Assert.True(LogHas("LoadLevel(GUI)"));
+
+        OpenPostGameplay();
+        Assert.Equal(0, OpenPopups());
     }
 
     [Fact]
