@@ -59,8 +59,8 @@ public class ArmorShopItem : InventoryShopItem
     }
 
     /// <summary>
-    /// Copies the handler and the cached armour to the clone, so the clone doesn't subscribe a
-    /// second time on its first Armor access.
+    /// Copies the handler and the cached armour to the clone. A clone that gets the armour this way
+    /// subscribes its own listener here, since its first Armor access no longer does.
     /// </summary>
     public override void Override(ShopConfigItem destShopConfigItem)
     {
@@ -71,7 +71,11 @@ public class ArmorShopItem : InventoryShopItem
             item.OnEquipStateChanged = OnEquipStateChanged;
 
         if (_armor != null)
+        {
+            if (item._armor == null)
+                Singleton.Player.OnArmorEquipStateChanged += item.OnArmorEquipStateChanged;
             item._armor = _armor;
+        }
     }
 
     public override ShopConfigItem Clone()

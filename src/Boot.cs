@@ -21,6 +21,9 @@ public class Boot : MonoBehaviour
     private LoadingBar _loadingBar;
     private bool _unsupportedDevice;
     bool userChooseToSkip = false;
+    // The SDK callbacks of the last boot, removed when the boot scene loads again.
+    private static Action<ZalvodorPurchaseResult, string> _buyCompleteCallback;
+    private static Action<string> _deliverGiftCallback;
 
     void SignIn(string info)
     {
@@ -33,7 +36,8 @@ public class Boot : MonoBehaviour
 	void Awake()
 	{
         AZalvodorTools.Init();
-        AZalvodorTools.IAP.BuyCompleteCallback += delegate(ZalvodorPurchaseResult result, string productId) {
+        AZalvodorTools.IAP.BuyCompleteCallback -= _buyCompleteCallback;
+        AZalvodorTools.IAP.BuyCompleteCallback += _buyCompleteCallback = delegate(ZalvodorPurchaseResult result, string productId) {
             if (result != ZalvodorPurchaseResult.Success) {
                 Debug.Log("BuyCompleteCallback: Purchase failed. Product id = '" + productId + "', result = '" + result + "'.");
                 return;
@@ -68,7 +72,8 @@ public class Boot : MonoBehaviour
 
             r_currentItem.Deliver();
         };
-        AZalvodorTools.Gifting.DeliverGiftCallback += delegate (string cmd) {
+        AZalvodorTools.Gifting.DeliverGiftCallback -= _deliverGiftCallback;
+        AZalvodorTools.Gifting.DeliverGiftCallback += _deliverGiftCallback = delegate (string cmd) {
             Debug.Log(" cmd = " + cmd);
             if (cmd.Length < 2) {
                 return;
@@ -216,9 +221,12 @@ public class Boot : MonoBehaviour
                 if (!PlayGameServices.IsSignedIn) {
 					AJavaTools.UI.ShowAlert(base.name, "SignIn", Strings.GetString("G_SI_REQUIRED"), Strings.GetString("SI_GOOGLE_CLOUD"), Strings.GetString("SIGN_IN"), Strings.GetString("SKIP"), string.Empty);
 				}
+				EventHandler onSignInFailed = (sender, args) => userChooseToSkip = true;
+				PlayGameServices.onConnectionToPGSFailed += onSignInFailed;
 				while (!PlayGameServices.IsSignedIn && !userChooseToSkip) {
 					yield return null;
 				}
+				PlayGameServices.onConnectionToPGSFailed -= onSignInFailed;
 				if (PlayGameServices.IsSignedIn) {
 					StartCoroutine(singleton.LoadFromICloud(10f, new Singleton.ICloudResult(singleton.LoadCloudResult)));
 					while (!Singleton.loadingFromCloudDone) {

@@ -179,8 +179,8 @@ public class BootDevice : MonoBehaviour
         Debug.Log("Fail");
         Debug.Log("source:" + DynamicContent.AssetBundlesIndexInfo.source);
 
-        // additional check for NO SPACE
-        var allWereFailed = true;
+        // additional check for NO SPACE: only when at least one bundle failed, each without an error
+        var allWereFailed = DynamicContent.AssetBundlesIndexInfo.assetBundleInfo.Exists(info => info.assetBundle == null);
         for (var i = 0; i < DynamicContent.AssetBundlesIndexInfo.assetBundleInfo.Count; ++i)
         {
             var bundleInfo = DynamicContent.AssetBundlesIndexInfo.assetBundleInfo[i];

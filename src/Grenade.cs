@@ -171,6 +171,7 @@ public abstract class Grenade
     /// </summary>
     void Destroy()
     {
+        Singleton.Instance.test -= Show;
         World.Grenades.Release(_grenade);
 
         Object.Destroy(_grenadeObject.GetComponent<GrenadeBehaviour>());

@@ -22,7 +22,7 @@ public abstract class HandGrenade : Grenade
         transform.parent = parent;
 
         transform.localPosition = new Vector3(0.05f, 0.05f, 0.0f);
-        transform.localRotation = new Quaternion(0, 0, 0, 0);
+        transform.localRotation = Quaternion.identity;
     }
 
     public void Throw(Vector3 from, Vector3 to)
@@ -36,7 +36,7 @@ public abstract class HandGrenade : Grenade
     public void Throw(Transform from, Vector3 to)
     {
         _timeToExplosionLeft = GetExplosionDelay();
-        Vector3 velocity = from.TransformDirection(to - from.position);
+        Vector3 velocity = to - from.position;
         StartFlying(velocity);
     }
 

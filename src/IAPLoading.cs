@@ -37,6 +37,15 @@ public class IAPLoading : MonoBehaviour {
 		Zenmetor.Plugins.AInAppPurchase.AInAppPurchase.StoreItemsReceived += HandleStoreItemsReceived;		
 	}
 	
+	// Goes with the Singleton at the boot scene's reload, so the next one's handlers are the only ones.
+	private void OnDestroy()
+	{
+		Zenmetor.Plugins.AInAppPurchase.AInAppPurchase.PurchasePending -= HandlePurchasePending;
+		Zenmetor.Plugins.AInAppPurchase.AInAppPurchase.PurchaseFailed -= HandlePurchaseFailed;
+		Zenmetor.Plugins.AInAppPurchase.AInAppPurchase.PurchaseCancelled -= HandlePurchaseCancelled;
+		Zenmetor.Plugins.AInAppPurchase.AInAppPurchase.StoreItemsReceived -= HandleStoreItemsReceived;
+	}
+	
 	private bool WasProductListReceived()
 	{
 		return ICInAppPurchase.GetInstance().GetAvailableProducts() != null;

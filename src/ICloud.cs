@@ -112,6 +112,7 @@ public class ICloud
 		}
 		_isSynchronizationInProgress = false;
 		_onLoadCompleteDelegate = null;
+		_loadTimer = null;
 	}
 
 	/// <summary>

@@ -123,6 +123,7 @@ public class InsufficientFunds : MonoBehaviour {
 
 		if (null != getFreeGoldButtonTransform) {
 			Destroy(getFreeGoldButtonTransform.gameObject);
+			getFreeGoldButtonTransform = null;
 		}
 
 		if (Singleton.Tutorial.InProgress && getFreeGoldButtonTransform != null) {

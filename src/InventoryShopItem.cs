@@ -250,6 +250,13 @@ public class InventoryShopItem : ShopConfigItem
         }
 
         destItem.outdated = outdated;
+
+        if (newUntilLevel != 0)
+        {
+            destItem.newUntilLevel = newUntilLevel;
+        }
+
+        destItem.newUntilEnd = newUntilEnd;
     }
 
     public override ShopConfigItem Clone()

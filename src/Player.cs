@@ -946,9 +946,9 @@ public partial class Player : MonoBehaviour
 
     public void SetMeleeKillWeaponId( string id )
     {
-        // The previous ID is only replaced when it differs from the current one. Equipping the
-        // same weapon twice keeps the earlier previous weapon.
-        if ( _previousMeleeKillWeaponId != _currMeleeKillWeaponId )
+        // The previous ID is only replaced when the new ID differs from the current one.
+        // Equipping the same weapon twice keeps the earlier previous weapon.
+        if ( id != _currMeleeKillWeaponId )
         {
             _previousMeleeKillWeaponId = _currMeleeKillWeaponId;    
         }

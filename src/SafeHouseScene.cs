@@ -66,7 +66,7 @@ public class SafeHouseScene : MonoBehaviour
 
     /// <summary>
     /// An absent node gives a disabled state with speed 0. Speed is parsed only when enabled, with
-    /// float.Parse using the current culture.
+    /// the invariant culture, as the config is written.
     /// </summary>
     elementState LoadSettingData(XmlNodeList Nodes)
     {
@@ -82,7 +82,7 @@ public class SafeHouseScene : MonoBehaviour
             rez.enable = XmlHelper.GetStringAttribute(Nodes[0], "enable").ToLower().Equals("true");
             if (rez.enable)
             {
-                rez.speed = float.Parse(XmlHelper.GetStringAttribute(Nodes[0], "info"));
+                rez.speed = float.Parse(XmlHelper.GetStringAttribute(Nodes[0], "info"), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

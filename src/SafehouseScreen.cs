@@ -93,6 +93,7 @@ public class SafehouseScreen : ScreenBase
         shareButton.gameObject.SetActiveRecursively(false);
         
         UIButton _fbLoginButton = Utils.FindComponent<UIButton>(gameObject, "FacebookButton");
+        _facebookLoginButton = Utils.FindComponent<FacebookLoginButton>(gameObject, "FacebookButton");
         UIButton _fbChatButton = Utils.FindComponent<UIButton>(gameObject, "FacebookChatButton");
 
         if (_fbLoginButton != null)
@@ -438,7 +439,8 @@ public class SafehouseScreen : ScreenBase
     }
 
     /// <summary>
-    /// Needs the screen to exist and _facebookLoginButton to be set; neither is checked.
+    /// Needs the screen to exist and its FacebookButton to carry a FacebookLoginButton; neither is
+    /// checked.
     /// </summary>
     public static void ShowFacebookChat()
     {

@@ -81,7 +81,7 @@ public class ScriptSequence
 
             if(null != Value)
             {
-                angle = angle + float.Parse(Value);
+                angle = angle + float.Parse(Value, System.Globalization.CultureInfo.InvariantCulture);
                 angle = AngleController.CorrectAngle(angle);
             }
             

@@ -1015,12 +1015,25 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	private void OnLevelWasLoaded(int level)
 	{
-		// Level 0 is the boot scene. Returning to it destroys this singleton and clears Created
-		// and _instance, so the next access to Instance builds a fresh one and runs Init again.
+		// Level 0 is the boot scene. Returning to it destroys this singleton, removes the static
+		// handlers Init added, and clears Created and _instance, so the next access to Instance
+		// builds a fresh one and runs Init again.
 		bool flag = level == 0 && Created;
 		bool flag2 = flag;
 		if (flag2)
 		{
+			Zenmetor.Plugins.ASocial.Facebook.FacebookLoginHandler -= onFacebookLoginComplete;
+			Zenmetor.Plugins.AAds.VideoAds.VideoAdsAwarded -= HandleVideoAdsAward;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onConnectedToPGSHandler -= onConnectedToPGS;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onConnectionToPGSFailed -= onConnectionToPGSFailed;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onDisconnectedFromPGSHandler -= onDisconnectedFromPGSHandler;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onCloudLoadSuccessHandler -= onCloudLoadSuccess;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onCloudLoadNoDataHandler -= onCloudLoadNoData;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onCloudLoadNetworkErrorHandler -= onCloudLoadNetworkError;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onCloudConflictHandler -= onCloudConflictHandler;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onLeaderboardScoresRetrievalCompleteHandler -= onLeaderboardScoresRetrieval;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onLeaderboardScoresRetrievalCompleteNoDataHandler -= onLeaderboardScoresNoData;
+			Zenmetor.Plugins.ASocial.PlayGameServices.onLeaderboardScoresRetrievalFailedHandler -= onLeaderboardScoresFailed;
 			UnityEngine.Object.DestroyImmediate(base.gameObject);
 			Created = false;
 			_instance = null;

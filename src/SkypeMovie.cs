@@ -34,9 +34,9 @@ public class SkypeMovie : SkypeScene
 			// The app pauses until the movie ends or a tap cancels it, so completion is set only
 			// afterwards.
 			Handheld.PlayFullScreenMovie( data.MovieFilename, Color.black, FullScreenMovieControlMode.CancelOnInput, FullScreenMovieScalingMode.AspectFit);
-			
-			_isComplete = true;
 		}
+		
+		_isComplete = true;
 	}
 	
 	

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -31,6 +32,7 @@ public class XMLConfigurator : MonoBehaviour {
         if (Awaken) {
             return;
         }
+        _Awaken = true;
 
         var splitXMLConfigPath = XMLConfigPath.Split(new[] {".xml"}, StringSplitOptions.None);
         Log("splitXMLConfigPath.Length: " + splitXMLConfigPath.Length);
@@ -131,12 +133,19 @@ public class XMLConfigurator : MonoBehaviour {
         }
     }
 
+    private static readonly Dictionary<string, XmlSerializer> Serializers = new Dictionary<string, XmlSerializer>();
+
     /// <summary>
     /// The node's own name is used as the root element, so an element named "Comp.field"
-    /// deserializes as the field's type.
+    /// deserializes as the field's type. Each serializer is made once per type and root name.
     /// </summary>
     public static object DeserializeFromNode(XmlNode node, Type t) {
-        var serializer = new XmlSerializer(t, new XmlRootAttribute(node.Name));
+        var key = t.AssemblyQualifiedName + "/" + node.Name;
+        XmlSerializer serializer;
+        if (!Serializers.TryGetValue(key, out serializer)) {
+            serializer = new XmlSerializer(t, new XmlRootAttribute(node.Name));
+            Serializers[key] = serializer;
+        }
         var ms = new MemoryStream(Encoding.UTF8.GetBytes(node.OuterXml));
         var result = serializer.Deserialize(ms);
         Log("result: " + result);

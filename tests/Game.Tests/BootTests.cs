@@ -98,6 +98,13 @@ public class BootTests : GameTest
         Run(2);
         Assert.True(LogHas("LoadLevel(Boot)"));
         Assert.False(Singleton.Created);
+
+        // A failure before any bundle is had is a lost connection too, not a lack of space.
+        LoadBootScene();
+        Run(1);
+        Assert.Empty(Zenmetor.DynamicContentPipeline.DynamicContent.AssetBundlesIndexInfo.assetBundleInfo);
+        Zenmetor.DynamicContentPipeline.DynamicContent.OnFail(new IOException("no index"));
+        Assert.Equal("INTERNET CONNECTION IS LOST", PopupText("BootPopup", "Title").Text);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 using Zenmetor.AssetBundles;
@@ -58,6 +59,8 @@ public class J11SafehouseTests : GameTest
         Child(screen, "ICloudButton").GetComponent<UIButton>().Press();
         Assert.NotNull(screen.GetComponentInChildren<ICloudPopup>());
         Assert.True(LogHas("show leaderboards") && LogHas("show achievements") && LogHas("ZenmetorChat.Start()"));
+        SafehouseScreen.ShowFacebookChat();
+        Assert.True(LogHas("Application.OpenURL(" + DynamicConfig.FacebookChatLink + ")"));
 
         Child(screen, "Right/StoreButton").GetComponent<UIButton>().Press();
         Assert.True(store.active);
@@ -126,21 +129,30 @@ public class J11SafehouseTests : GameTest
     }
 
     [Fact]
-    public void TheSceneNeverShowsTheSameBackPictureTwiceInARow()
+    public void TheSceneNeverShowsTheSameBackPictureTwiceInARowAlsoOnACommaDecimalDevice()
     {
         Zenmetor.ABTesting.ABTesting.parameters.Set("QUALITY", "HIGH");
         string previous = null;
-        for (int i = 0; i < 4; i++)
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
         {
-            GameObject scene = new GameObject("SafeHouseScene");
-            scene.AddComponent<SafeHouseScene>();
-            Transform view = scene.transform.FindChild("Safehouse2D(Clone)");
-            string picture = view.FindChild("PlanesPosition/SHPlane1").GetComponent<MeshRenderer>().material.mainTexture.name;
-            Assert.NotEqual(previous, picture);
-            Assert.Equal(picture.Replace("Back", "Shadow"), view.FindChild("PlanesShadowPosition/SHPlaneShadow1").GetComponent<MeshRenderer>().material.mainTexture.name);
-            previous = picture;
-            UnityEngine.Object.Destroy(scene);
-            Run(i + 1);
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject scene = new GameObject("SafeHouseScene");
+                scene.AddComponent<SafeHouseScene>();
+                Transform view = scene.transform.FindChild("Safehouse2D(Clone)");
+                string picture = view.FindChild("PlanesPosition/SHPlane1").GetComponent<MeshRenderer>().material.mainTexture.name;
+                Assert.NotEqual(previous, picture);
+                Assert.Equal(picture.Replace("Back", "Shadow"), view.FindChild("PlanesShadowPosition/SHPlaneShadow1").GetComponent<MeshRenderer>().material.mainTexture.name);
+                previous = picture;
+                UnityEngine.Object.Destroy(scene);
+                Run(i + 1);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 

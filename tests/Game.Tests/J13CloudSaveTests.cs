@@ -79,6 +79,18 @@ public class J13CloudSaveTests : GameTest
     }
 
     [Fact]
+    public void ASignInThatFailsGoesOnToIntroWithoutTheCloud()
+    {
+        LoadBootScene();
+        RunUntil(() => Alert() == "Boot.SignIn");
+        GameObject.Find("Boot").SendMessage("SignIn", "-1");
+        Run(5);
+        PlayGameServices.Raise("onConnectionToPGSFailed", System.EventArgs.Empty);
+        RunUntil(() => Application.loadedLevelName == "Intro");
+        Assert.False(LogHas("LoadFromCloud"));
+    }
+
+    [Fact]
     public void SafehouseICloudPopupUploadsTheSaveAndLoadsItBackThenRestarts()
     {
         Transform screen = Safehouse();
@@ -148,6 +160,14 @@ public class J13CloudSaveTests : GameTest
         FileManager.Unanswered = false;
         cloud.Load("save", loaded);
         Assert.Equal(new[] { "load saveFalse", "load saveTrue" }, answers.GetRange(2, 2));
+        // A load that completed stops its timer: nothing more is reported 30 seconds later.
+        Engine.Log.Clear();
+        for (int i = 0; i < 930; i++)
+        {
+            Engine.Tick(Frame);
+            cloud.Update();
+        }
+        Assert.False(LogHas("ICloud."));
     }
 
     [Fact]

@@ -49,6 +49,9 @@ public class J14SocialTests : GameTest
     [Fact]
     public void VideoAdsAwardCreditsEveryRewardAndShowsOnePopup()
     {
+        // After a return to the boot scene, only the new Singleton's handlers are left.
+        Singleton.Instance.MainReset();
+        Run(1);
         int hard = Singleton.Player.HardCurrency;
         VideoAds.RaiseAwarded(new VideoAdsAwardEventArgs(new[] { new VideoAdsReward("adcolony", "credits", 3), new VideoAdsReward("flurry", "credits", 4), new VideoAdsReward(null, "credits", 5) }, 12));
         Assert.Equal(hard + 12, Singleton.Player.HardCurrency);

@@ -45,12 +45,24 @@ public class J15GrenadeTests : GameTest
         Assert.Equal(100f, far.HP);
         Assert.Same(World.Grenades.transform, grenade.parent);
         Assert.False(grenade.gameObject.active);
+        // The spent grenade no longer answers the Singleton's show event.
+        if (Singleton.Instance.test != null)
+        {
+            Singleton.Instance.test();
+        }
+        Assert.False(grenade.gameObject.active);
 
         Singleton.Player.SetCurrentGrenadeID("2");
         Assert.Null(World.PlayerController.ThrowGrenade());
         Run(300);
         Assert.Equal(1, Explosions());
         Assert.Equal(0, Singleton.Player.GetGrenadesCount("2"));
+
+        // Thrown at a world point, it flies straight there whichever way the thrower faces.
+        HandGrenade aimed = new FragGrenade(Singleton.GrenadesManager.GetGrenadeTypeByID("1"));
+        aimed.Load();
+        aimed.Throw(player.transform, new Vector3(0f, 0f, 5f));
+        Assert.Equal(new Vector3(0f, 0f, 5f), aimed.transform.gameObject.rigidbody.velocity);
     }
 
     [Fact]

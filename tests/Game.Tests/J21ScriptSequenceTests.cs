@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -49,7 +50,7 @@ public class J21ScriptSequenceTests : GameTest
         Directory.CreateDirectory(Path.Combine(assets, "Configs/XML"));
         File.WriteAllText(Path.Combine(assets, "Configs/XML/Sequences.xml"),
             "<sequences>" +
-            "<sequence wave='1'><unit type='a' brave='Yes'/><spawn node='random stealth'/><task name='x' type='t' next='x' value='200'/><task name='x' type='t'/></sequence>" +
+            "<sequence wave='1'><unit type='a' brave='Yes'/><spawn node='random stealth'/><task name='x' type='t' next='x' value='200.5'/><task name='x' type='t'/></sequence>" +
             "<sequence wave='2'><unit type='a'/><spawn node='random attack'/><task name='t' type='t'/></sequence>" +
             "<sequence wave='4'><unit type='a'/><spawn node='random attack'/><task name='t' type='t'/></sequence>" +
             "<sequence name='free'><unit type='a'/><spawn node='n'/><task name='t' type='t'/></sequence>" +
@@ -73,7 +74,16 @@ public class J21ScriptSequenceTests : GameTest
         Assert.False(first.Brave);
         first.Start();
         ScriptSequence.Task task = first.CurrentTask;
-        Assert.Equal(-160f, task.GetRotationAngle(null), 3);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(-159.5f, task.GetRotationAngle(null), 3);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         first.NextTask();
         Assert.NotSame(task, first.CurrentTask);
         Assert.Equal("x", first.CurrentTask.Name);

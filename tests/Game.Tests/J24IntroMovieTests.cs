@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using Zenmetor.Plugins.AZalvodor;
 
 /// <summary>J24: the intro movie scene plays its movie and goes on to the tutorial.</summary>
 public class J24IntroMovieTests : GameTest
@@ -15,5 +16,22 @@ public class J24IntroMovieTests : GameTest
 
         Run(1);
         Assert.Equal("TutorialSequence", Application.loadedLevelName);
+
+        // On the channel SDK with its sound off, no movie plays and the step is complete at once.
+        ZalvodorChannelType channel = AZalvodorTools.Settings.Channel;
+        AZalvodorTools.Settings.Channel = ZalvodorChannelType.kSDK;
+        AZalvodorTools.IAP.SdkSoundEnabled = false;
+        try
+        {
+            Engine.Log.Clear();
+            scene.SetData(new SkypeData { MovieFilename = "Intro.mov" }, true);
+            Assert.False(LogHas("Handheld.PlayFullScreenMovie"));
+            Assert.True(scene.IsComplete());
+        }
+        finally
+        {
+            AZalvodorTools.Settings.Channel = channel;
+            AZalvodorTools.IAP.SdkSoundEnabled = true;
+        }
     }
 }

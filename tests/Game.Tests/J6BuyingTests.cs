@@ -71,6 +71,12 @@ public class J6BuyingTests : GameTest
         Item<ArmorShopItem>("armor_light").Purchase();
         Assert.Equal("armor_light", p.CurrArmor.Id);
         Assert.Equal(p.CurrArmor.MaxUsesCount, p.CurrArmor.UsesCount);
+        // A clone of an item whose armour was looked up hears the equip changes of that armour.
+        ArmorShopItem clone = (ArmorShopItem)Item<ArmorShopItem>("armor_light").Clone();
+        int changes = 0;
+        clone.AddEquipStateChangedAction(() => changes++);
+        p.SetCurrentArmorId("armor_heavy");
+        Assert.Equal(1, changes);
 
         WeaponShopItem sniper = Item<WeaponShopItem>("weapon_sniper");
         sniper.Purchase();
@@ -81,6 +87,7 @@ public class J6BuyingTests : GameTest
     [Fact]
     public void WithoutTheFundsTheNearestCurrencyOffersOpenAndCloseOnceThePlayerCanPay()
     {
+        StorageManagerCached.Write("Tutorial.Completed", true);
         Player p = Singleton.Player;
         Run(1);
         int soft = p.SoftCurrency;
@@ -111,6 +118,9 @@ public class J6BuyingTests : GameTest
         Assert.Equal("400", Text(Utils.FindTransform(view, "Offer"), "NCurrency"));
         Assert.Equal("1,000", Text(Utils.FindTransform(view, "Offer1"), "NCurrency"));
         Assert.False(Utils.FindTransform(view, "Offer2").gameObject.active);
+        // The free gold button is removed, so the two offers take the places of Offer1 and Offer2.
+        Assert.Equal(new Vector3(0f, 10f, 0f), Utils.FindTransform(view, "Offer").localPosition);
+        Assert.Equal(new Vector3(0f, 20f, 0f), Utils.FindTransform(view, "Offer1").localPosition);
         Assert.Equal("HardCurrency(Clone)", Utils.FindTransform(view, "Offer").FindChild("IconOffset").GetChild(0).name);
     }
 

@@ -55,6 +55,9 @@ public class J7InAppPurchaseTests : GameTest
     [Fact]
     public void ConfirmedPurchaseIsDeliveredWhenTheStoreSendsTheReceipt()
     {
+        // After a return to the boot scene, only the new Singleton's IAPLoading takes receipts.
+        Singleton.Instance.MainReset();
+        Run(1);
         int hard = Singleton.Player.HardCurrency;
         BuyEquipEquippedHandler.BuyItem(Item("hard_pack_small"));
         Assert.Equal("Singleton.ConfirmBuy", AJavaTools.UI.LastAlert.TargetObject + "." + AJavaTools.UI.LastAlert.TargetMethod);
@@ -151,6 +154,10 @@ public class J7InAppPurchaseTests : GameTest
     [Fact]
     public void BootSdkCallbacksPayPurchasesAndGifts()
     {
+        // The boot scene loaded a second time: each purchase and gift is still paid once.
+        LoadBootScene();
+        Application.LoadLevel(0);
+        Run(1);
         LoadBootScene();
         Player player = Singleton.Player;
         int hard = player.HardCurrency;
