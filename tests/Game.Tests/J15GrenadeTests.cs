@@ -46,10 +46,7 @@ public class J15GrenadeTests : GameTest
         Assert.Same(World.Grenades.transform, grenade.parent);
         Assert.False(grenade.gameObject.active);
         // The spent grenade no longer answers the Singleton's show event.
-        if (Singleton.Instance.test != null)
-        {
-            Singleton.Instance.test();
-        }
+        Singleton.Instance.test?.Invoke();
         Assert.False(grenade.gameObject.active);
 
         Singleton.Player.SetCurrentGrenadeID("2");

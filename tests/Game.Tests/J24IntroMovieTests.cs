@@ -19,6 +19,7 @@ public class J24IntroMovieTests : GameTest
 
         // On the channel SDK with its sound off, no movie plays and the step is complete at once.
         ZalvodorChannelType channel = AZalvodorTools.Settings.Channel;
+        bool sound = AZalvodorTools.IAP.SdkSoundEnabled;
         AZalvodorTools.Settings.Channel = ZalvodorChannelType.kSDK;
         AZalvodorTools.IAP.SdkSoundEnabled = false;
         try
@@ -31,7 +32,7 @@ public class J24IntroMovieTests : GameTest
         finally
         {
             AZalvodorTools.Settings.Channel = channel;
-            AZalvodorTools.IAP.SdkSoundEnabled = true;
+            AZalvodorTools.IAP.SdkSoundEnabled = sound;
         }
     }
 }
