@@ -111,7 +111,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	public static bool cloudLoadError;
 
-	private GameObject rObject;
+	private GameObject reviveRoot;
 
 	private const string DEBUG_DECORATOR_FILENAME = "localization_decorate_strings.txt";
 
@@ -125,9 +125,9 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	private static Singleton _instance;
 
-	private GameObject gpc;
+	private GameObject gPlusController;
 
-	private GameObject go;
+	private GameObject gPlusButton;
 
 	public static bool FBlogin = false;
 
@@ -446,23 +446,17 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// its GameObject, which includes the managers added in Init. Static fields are passed
 		// along with an instance as well.
 		FieldInfo[] fields = typeof(Singleton).GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-		FieldInfo[] array = fields;
-		FieldInfo[] array2 = array;
-		foreach (FieldInfo obj in array2)
+		foreach (FieldInfo field in fields)
 		{
-			deleg(obj, Instance);
+			deleg(field, Instance);
 		}
 		Component[] components = Instance.gameObject.GetComponents(typeof(Component));
-		Component[] array3 = components;
-		Component[] array4 = array3;
-		foreach (Component instance in array4)
+		foreach (Component instance in components)
 		{
-			FieldInfo[] fields2 = instance.GetType().GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-			FieldInfo[] array5 = fields2;
-			FieldInfo[] array6 = array5;
-			foreach (FieldInfo obj2 in array6)
+			FieldInfo[] componentFields = instance.GetType().GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+			foreach (FieldInfo field in componentFields)
 			{
-				deleg(obj2, instance);
+				deleg(field, instance);
 			}
 		}
 	}
@@ -557,9 +551,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// Only the file's presence counts; its content is never read. Untranslated lookups then
 		// return null, and the decorator shows missing strings as "#^id^context^#" and found
 		// strings as "###".
-		bool flag = File.Exists(path);
-		bool flag2 = flag;
-		if (flag2)
+		if (File.Exists(path))
 		{
 			Zenmetor.Localization.Strings.Manager.UntranslatedStringHandler = ((string context, string id) => null);
 			Zenmetor.Localization.Strings.Manager.StringDecorator = ((string context, string id, string s) => (s == null) ? ("#^" + id + "^" + context + "^#") : "###");
@@ -572,9 +564,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// all three volumes to full and "0" mutes them. Any other value leaves them unchanged.
 		AndroidReceiver.callbackHandler = delegate(string volume)
 		{
-			bool flag = volume == "1";
-			bool flag2 = flag;
-			if (flag2)
+			if (volume == "1")
 			{
 				GameOptions.SoundVolume.Set(1f);
 				GameOptions.GameMusicVolume.Set(1f);
@@ -582,9 +572,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 			}
 			else
 			{
-				bool flag3 = volume == "0";
-				bool flag4 = flag3;
-				if (flag4)
+				if (volume == "0")
 				{
 					GameOptions.SoundVolume.Set(0f);
 					GameOptions.GameMusicVolume.Set(0f);
@@ -602,9 +590,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		_shopConfig = LoadOverrideableConfig("Stores", global::ShopConfig.Load);
 		ShopOverride other = LoadOverrideableConfig("StoresOverride", ShopOverride.Load);
 		_shopConfig = _shopConfig.Override(other);
-		bool flag = MissionManager != null && MissionManager.EndLessManager.SpecialEvent != null;
-		bool flag2 = flag;
-		if (flag2)
+		if (MissionManager != null && MissionManager.EndLessManager.SpecialEvent != null)
 		{
 			MissionManager.EndLessManager.SpecialEvent.ApplyDiscounts();
 		}
@@ -618,64 +604,55 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 	/// </summary>
 	private void CalculateInventoryShopItemsNewRanges()
 	{
-		List<int> list = new List<int>();
-		list.Clear();
+		List<int> unlockLevels = new List<int>();
+		unlockLevels.Clear();
 		foreach (ShopConfigGroup rawGroup in ShopConfig.rawGroups)
 		{
-			bool flag = rawGroup.itemRefs == null;
-			bool flag2 = flag;
-			if (!flag2)
+			if (rawGroup.itemRefs != null)
 			{
 				foreach (ShopConfigGroup.Reference rawItemRef in rawGroup.rawItemRefs)
 				{
 					InventoryShopItem inventoryShopItem = rawItemRef.item as InventoryShopItem;
-					bool flag3 = inventoryShopItem != null && !list.Contains(inventoryShopItem.unlockLevel);
-					if (flag3)
+					if (inventoryShopItem != null && !unlockLevels.Contains(inventoryShopItem.unlockLevel))
 					{
-						list.Add(inventoryShopItem.unlockLevel);
+						unlockLevels.Add(inventoryShopItem.unlockLevel);
 					}
 				}
 			}
 		}
 		// BinarySearch below needs the list sorted. The list holds each level once, so the index
 		// found plus one is the next higher level.
-		list.Sort();
-		foreach (ShopConfigGroup rawGroup2 in ShopConfig.rawGroups)
+		unlockLevels.Sort();
+		foreach (ShopConfigGroup rawGroup in ShopConfig.rawGroups)
 		{
-			bool flag4 = rawGroup2.itemRefs == null;
-			bool flag5 = flag4;
-			if (!flag5)
+			if (rawGroup.itemRefs != null)
 			{
-				foreach (ShopConfigGroup.Reference rawItemRef2 in rawGroup2.rawItemRefs)
+				foreach (ShopConfigGroup.Reference rawItemRef in rawGroup.rawItemRefs)
 				{
-					InventoryShopItem inventoryShopItem2 = rawItemRef2.item as InventoryShopItem;
-					bool flag6 = inventoryShopItem2 != null;
-					if (flag6)
+					InventoryShopItem inventoryShopItem = rawItemRef.item as InventoryShopItem;
+					if (inventoryShopItem != null)
 					{
 						// The flag is cleared on every pass, so a reload of the shop config
 						// recomputes it rather than keeping an old value.
-						inventoryShopItem2.newUntilEnd = false;
+						inventoryShopItem.newUntilEnd = false;
 						// Items unlocking below level 2 are not ranged against the other levels.
-						bool flag7 = 2 > inventoryShopItem2.unlockLevel;
-						if (flag7)
+						if (2 > inventoryShopItem.unlockLevel)
 						{
-							inventoryShopItem2.newUntilLevel = inventoryShopItem2.unlockLevel;
+							inventoryShopItem.newUntilLevel = inventoryShopItem.unlockLevel;
 						}
 						else
 						{
-							int num = list.BinarySearch(inventoryShopItem2.unlockLevel);
-							bool flag8 = num >= 0 && num < list.Count;
-							if (flag8)
+							int index = unlockLevels.BinarySearch(inventoryShopItem.unlockLevel);
+							if (index >= 0 && index < unlockLevels.Count)
 							{
-								num++;
-								bool flag9 = list.Count == num;
-								if (flag9)
+								index++;
+								if (unlockLevels.Count == index)
 								{
-									inventoryShopItem2.newUntilEnd = true;
+									inventoryShopItem.newUntilEnd = true;
 								}
 								else
 								{
-									inventoryShopItem2.newUntilLevel = list[num];
+									inventoryShopItem.newUntilLevel = unlockLevels[index];
 								}
 							}
 						}
@@ -689,24 +666,18 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 	{
 		foreach (ShopConfigGroup rawGroup in ShopConfig.rawGroups)
 		{
-			bool flag = rawGroup.itemRefs == null;
-			bool flag2 = flag;
-			if (!flag2)
+			if (rawGroup.itemRefs != null)
 			{
 				foreach (ShopConfigGroup.Reference rawItemRef in rawGroup.rawItemRefs)
 				{
 					// Only items explicitly hidden (visible == false) are changed. A null visible
 					// is left as it is.
-					bool flag3 = rawItemRef.visible.HasValue && !rawItemRef.visible.Value;
-					bool flag4 = flag3;
-					if (flag4)
+					if (rawItemRef.visible.HasValue && !rawItemRef.visible.Value)
 					{
 						InventoryShopItem inventoryShopItem = rawItemRef.item as InventoryShopItem;
 						// A hidden item is shown again once it has been purchased, except weapon
 						// upgrades.
-						bool flag5 = inventoryShopItem != null && !(inventoryShopItem is WeaponUpgradeShopItem) && inventoryShopItem.IsPurchaised();
-						bool flag6 = flag5;
-						if (flag6)
+						if (inventoryShopItem != null && !(inventoryShopItem is WeaponUpgradeShopItem) && inventoryShopItem.IsPurchaised())
 						{
 							rawItemRef.visible = true;
 						}
@@ -719,22 +690,22 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	private T LoadOverrideableConfig<T>(string filename, Func<Stream, T> loadDelegate)
 	{
-		byte[] array = null;
+		byte[] bytes = null;
 		try
 		{
-			array = StorageManager.ReadFromLocation(Utils.GetConfigsCachePath(filename));
+			bytes = StorageManager.ReadFromLocation(Utils.GetConfigsCachePath(filename));
 		}
 		catch (Exception)
 		{
 			TextAsset textAsset = Utils.LoadXMLConfigFromAssetBundleAsTextAsset(filename);
-			array = textAsset.bytes;
+			bytes = textAsset.bytes;
 		}
-		MemoryStream memoryStream = new MemoryStream(array);
+		MemoryStream memoryStream = new MemoryStream(bytes);
 		// The stream is closed right after this call, so loadDelegate has to read everything it
 		// needs before returning.
 		T result = loadDelegate(memoryStream);
 		memoryStream.Close();
-		array = null;
+		bytes = null;
 		return result;
 	}
 
@@ -748,10 +719,8 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 	{
 		get
 		{
-			bool created = Created;
-			bool flag = created;
 			Singleton result;
-			if (flag)
+			if (Created)
 			{
 				result = _instance;
 			}
@@ -797,8 +766,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		yield return async;
 		System.GC.Collect();
 		System.GC.WaitForPendingFinalizers();
-		bool flag = onGCCompleted != null;
-		if (flag)
+		if (onGCCompleted != null)
 		{
 			onGCCompleted();
 		}
@@ -811,14 +779,12 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	private void Update()
 	{
-		bool keyUp = Input.GetKeyUp(KeyCode.Escape);
-		bool flag = keyUp;
-		if (flag)
+		if (Input.GetKeyUp(KeyCode.Escape))
 		{
 			PopupWindow popupWindow = (PopupWindow)UnityEngine.Object.FindObjectOfType(typeof(PopupWindow));
 			SafehouseScreen safehouseScreen = (SafehouseScreen)UnityEngine.Object.FindObjectOfType(typeof(SafehouseScreen));
-			UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(UIButton));
-			HUD_Controls hUD_Controls = (HUD_Controls)UnityEngine.Object.FindObjectOfType(typeof(HUD_Controls));
+			UnityEngine.Object[] buttons = UnityEngine.Object.FindObjectsOfType(typeof(UIButton));
+			HUD_Controls hudControls = (HUD_Controls)UnityEngine.Object.FindObjectOfType(typeof(HUD_Controls));
 			MissionResult missionResult = (MissionResult)UnityEngine.Object.FindObjectOfType(typeof(MissionResult));
 			RateMePopupWindow rateMePopupWindow = (RateMePopupWindow)UnityEngine.Object.FindObjectOfType(typeof(RateMePopupWindow));
 			Loading loading = (Loading)UnityEngine.Object.FindObjectOfType(typeof(Loading));
@@ -826,23 +792,16 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 			// With no popup open, the back key exits during the tutorial. In gameplay it opens
 			// Settings, or dies if the revive prompt is up. Otherwise it presses the first
 			// BackButton found, and exits from the safehouse if no BackButton is found.
-			bool flag2 = popupWindow == null;
-			bool flag3 = flag2;
-			if (flag3)
+			if (popupWindow == null)
 			{
-				bool inProgress = Tutorial.InProgress;
-				bool flag4 = inProgress;
-				if (flag4)
+				if (Tutorial.InProgress)
 				{
 					CallAndroidUtil.CallAndroid("ExitGame");
 					return;
 				}
-				bool flag5 = !Tutorial.InProgress && loading == null && hUD_Controls != null;
-				if (flag5)
+				if (!Tutorial.InProgress && loading == null && hudControls != null)
 				{
-					bool flag6 = !hUD_Controls.Revive.IsActive;
-					bool flag7 = flag6;
-					if (flag7)
+					if (!hudControls.Revive.IsActive)
 					{
 						World.IsPaused = true;
 						World.PlayerController.PauseSounds();
@@ -851,84 +810,65 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 					}
 					else
 					{
-						bool isEndlessSpecial = MissionManager.ActiveMission.IsEndlessSpecial;
-						bool flag8 = isEndlessSpecial;
-						if (flag8)
+						if (MissionManager.ActiveMission.IsEndlessSpecial)
 						{
-							rObject = GameObject.Find("SpecialEvent");
+							reviveRoot = GameObject.Find("SpecialEvent");
 						}
 						else
 						{
-							rObject = GameObject.Find("Regular");
+							reviveRoot = GameObject.Find("Regular");
 						}
-						UIButton uIButton = Utils.FindComponent<UIButton>(rObject, "DieButton");
-						bool flag9 = uIButton != null;
-						if (flag9)
+						UIButton dieButton = Utils.FindComponent<UIButton>(reviveRoot, "DieButton");
+						if (dieButton != null)
 						{
-							hUD_Controls.Revive.DieImpl();
+							hudControls.Revive.DieImpl();
 						}
 					}
 				}
 				// The HUD branch above does not return, so a BackButton found here is also pressed
 				// on the same key-up.
-				bool flag10 = false;
-				bool flag11 = array != null;
-				bool flag12 = flag11;
-				if (flag12)
+				bool backButtonPressed = false;
+				if (buttons != null)
 				{
-					UnityEngine.Object[] array2 = array;
-					UnityEngine.Object[] array3 = array2;
-					UnityEngine.Object[] array4 = array3;
-					foreach (UnityEngine.Object @object in array4)
+					foreach (UIButton button in buttons)
 					{
-						UIButton uIButton2 = (UIButton)@object;
-						bool flag13 = uIButton2.name.Equals("BackButton");
-						if (flag13)
+						if (button.name.Equals("BackButton"))
 						{
 							CommonGUI._screensManager.GoBack();
-							flag10 = true;
+							backButtonPressed = true;
 							break;
 						}
 					}
 				}
-				bool flag14 = !flag10 && safehouseScreen != null;
-				if (flag14)
+				if (!backButtonPressed && safehouseScreen != null)
 				{
 					CallAndroidUtil.CallAndroid("ExitGame");
 				}
 			}
 			else
 			{
-				bool flag15 = popupWindow != null;
-				if (flag15)
+				if (popupWindow != null)
 				{
-					PopupWindow[] array5 = UnityEngine.Object.FindObjectsOfType(typeof(PopupWindow)) as PopupWindow[];
-					PopupWindow[] array6 = array5;
-					PopupWindow[] array7 = array6;
+					PopupWindow[] popupWindows = UnityEngine.Object.FindObjectsOfType(typeof(PopupWindow)) as PopupWindow[];
 					// The popup with the lowest z is treated as the topmost one and is the one
 					// closed.
-					foreach (PopupWindow popupWindow2 in array7)
+					foreach (PopupWindow otherPopupWindow in popupWindows)
 					{
-						bool flag16 = popupWindow.transform.position.z > popupWindow2.transform.position.z;
-						if (flag16)
+						if (popupWindow.transform.position.z > otherPopupWindow.transform.position.z)
 						{
-							popupWindow = popupWindow2;
+							popupWindow = otherPopupWindow;
 						}
 					}
 					// Mission results are confirmed through their own handler, but only when no
 					// rate-me popup is open over them.
-					bool flag17 = missionResult != null && rateMePopupWindow == null;
-					bool flag18 = flag17;
-					if (flag18)
+					if (missionResult != null && rateMePopupWindow == null)
 					{
 						missionResult.OnOKButtonPressed();
 						popupWindow.Close();
 					}
 					else if (endlessResultsPopup != null)
 					{
-						bool isWin = endlessResultsPopup.isWin;
-						bool flag19 = isWin;
-						if (flag19)
+						if (endlessResultsPopup.isWin)
 						{
 							KillingSpreeAnalytics.LogStoreButtonPressed();
 						}
@@ -946,24 +886,18 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 	private void OnApplicationPause(bool pause)
 	{
 		// OnPause receives both pause and resume.
-		bool flag = null != _oneTimeOffers;
-		bool flag2 = flag;
-		if (flag2)
+		if (null != _oneTimeOffers)
 		{
 			_oneTimeOffers.OnPause(pause);
 		}
 		// Pausing flushes cached storage and ends the analytics sessions. Resuming restarts them
 		// and extends Facebook access.
-		bool flag3 = pause;
-		bool flag4 = flag3;
-		if (flag4)
+		if (pause)
 		{
 			StorageManagerCached.Flush();
 			AStats.Flurry.EndSession();
 			KontagentHelper.EndSession();
-			bool flag5 = AJavaTools.Properties.IsBuildAmazon();
-			bool flag6 = flag5;
-			if (flag6)
+			if (AJavaTools.Properties.IsBuildAmazon())
 			{
 				Zenmetor.Plugins.ASocial.Amazon.SyncOnExit();
 			}
@@ -1004,9 +938,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		Zenmetor.Plugins.ASocial.PlayGameServices.onCloudConflictHandler -= onCloudConflictHandler;
 		AStats.Flurry.EndSession();
 		KontagentHelper.EndSession();
-		bool flag = AJavaTools.Properties.IsBuildAmazon();
-		bool flag2 = flag;
-		if (flag2)
+		if (AJavaTools.Properties.IsBuildAmazon())
 		{
 			Zenmetor.Plugins.ASocial.Amazon.SyncOnExit();
 		}
@@ -1018,9 +950,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// Level 0 is the boot scene. Returning to it destroys this singleton, removes the static
 		// handlers Init added, and clears Created and _instance, so the next access to Instance
 		// builds a fresh one and runs Init again.
-		bool flag = level == 0 && Created;
-		bool flag2 = flag;
-		if (flag2)
+		if (level == 0 && Created)
 		{
 			Zenmetor.Plugins.ASocial.Facebook.FacebookLoginHandler -= onFacebookLoginComplete;
 			Zenmetor.Plugins.AAds.VideoAds.VideoAdsAwarded -= HandleVideoAdsAward;
@@ -1044,15 +974,11 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	private void onFacebookLoginComplete(object sender, Zenmetor.Plugins.ASocial.FacebookEventArgs args)
 	{
-		bool flag = args.GetStatus() == Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus.CONNECTED;
-		bool flag2 = flag;
-		if (flag2)
+		if (args.GetStatus() == Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus.CONNECTED)
 		{
 			Debug.Log("Facebook login success!!!");
-			bool fBlogin = FBlogin;
-			bool flag3 = fBlogin;
 			// A post is made only when FBlogin is set, so a plain login posts nothing.
-			if (flag3)
+			if (FBlogin)
 			{
 				// The array is flattened key/value pairs: 12 entries make 6 fields.
 				Zenmetor.Plugins.ASocial.Facebook.Post(new string[12]
@@ -1074,17 +1000,13 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		}
 		else
 		{
-			bool flag4 = args.GetStatus() == Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus.CANCELLED;
-			bool flag5 = flag4;
-			if (flag5)
+			if (args.GetStatus() == Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus.CANCELLED)
 			{
 				Debug.Log("Facebook login cancelled!!!");
 			}
 			else
 			{
-				bool flag6 = args.GetStatus() == Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus.FAILED;
-				bool flag7 = flag6;
-				if (flag7)
+				if (args.GetStatus() == Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus.FAILED)
 				{
 					Debug.Log("Facebook login failed!!!");
 				}
@@ -1098,15 +1020,14 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// unknown network keeps CREDIT_IN_GAME_AWARD.
 		foreach (Zenmetor.Plugins.AAds.VideoAdsReward reward in e.Rewards)
 		{
-			string format = string.Format("Video ad: network='{0}', currency='{1}'", reward.Network, reward.Currency);
+			string description = string.Format("Video ad: network='{0}', currency='{1}'", reward.Network, reward.Currency);
 			string itemName = "CREDIT_IN_GAME_AWARD";
 			string network = reward.Network;
-			string text = network;
-			if (text != null)
+			if (network != null)
 			{
-				if (!(text == "adcolony"))
+				if (!(network == "adcolony"))
 				{
-					if (text == "flurry")
+					if (network == "flurry")
 					{
 						itemName = "CREDIT_FLURRY_AWARD";
 					}
@@ -1116,7 +1037,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 					itemName = "CREDIT_AD_COLONY_AWARD";
 				}
 			}
-			Player.AddHardCurrency(reward.Amount, Player.CurrencySource.VideoAds, itemName, format, null);
+			Player.AddHardCurrency(reward.Amount, Player.CurrencySource.VideoAds, itemName, description, null);
 		}
 		// A single popup shows e.Amount for the whole event, however many rewards it carried.
 		PopupWindow popupWindow = PopupsManager.CreateOKPopupWindow(Zenmetor.Localization.Strings.GetString("Congratulations"), string.Format(Zenmetor.Localization.Strings.GetStringFormat("You received {0} Credits for watching video", e.Amount), new object[0]), null, false);
@@ -1134,9 +1055,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// data arrives.
 		while (timer >= 0f)
 		{
-			bool flag = IsResolvingCloudDataConflict;
-			bool flag2 = flag;
-			if (flag2)
+			if (IsResolvingCloudDataConflict)
 			{
 				timer = timeout;
 			}
@@ -1147,9 +1066,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 			yield return null;
 		}
 		byte[] data = Zenmetor.Plugins.ASocial.PlayGameServices.GetcloudSave();
-		bool flag3 = data != null;
-		bool flag4 = flag3;
-		if (flag4)
+		if (data != null)
 		{
 			// The cloud bytes overwrite the local "save" file, cached storage is reloaded from it,
 			// and MainReset restarts from the boot scene so every manager is rebuilt from the new
@@ -1159,8 +1076,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 			StorageManagerCached.Reload();
 			MainReset();
 			Debug.Log("success to open cloud file");
-			bool flag5 = icr != null;
-			if (flag5)
+			if (icr != null)
 			{
 				icr(true);
 			}
@@ -1175,11 +1091,9 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		}
 	}
 
-	public void LoadCloudResult(bool rr)
+	public void LoadCloudResult(bool success)
 	{
-		bool flag = rr;
-		bool flag2 = flag;
-		if (flag2)
+		if (success)
 		{
 			// The alert replies by name to "ResetGame" on this object, so that method must keep
 			// its name.
@@ -1194,14 +1108,12 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		}
 	}
 
-	public void LoadICloudResult(bool rr)
+	public void LoadICloudResult(bool success)
 	{
 		string title = string.Empty;
 		string text = string.Empty;
 		Action action = null;
-		bool flag = rr;
-		bool flag2 = flag;
-		if (flag2)
+		if (success)
 		{
 			title = Zenmetor.Localization.Strings.GetString("iCloudLoadSuccess(title)");
 			text = Zenmetor.Localization.Strings.GetString("iCloudLoadSuccess(text)");
@@ -1217,13 +1129,12 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		}
 		// Only the first popup found is closed before the result popup is shown.
 		PopupWindow popupWindow = (PopupWindow)UnityEngine.Object.FindObjectOfType(typeof(PopupWindow));
-		bool flag3 = popupWindow != null;
-		if (flag3)
+		if (popupWindow != null)
 		{
 			popupWindow.Close();
 		}
-		PopupWindow popupWindow2 = PopupsManager.CreateOKPopupWindow(title, text, action, true);
-		popupWindow2.RemoveCloseButton();
+		PopupWindow resultPopupWindow = PopupsManager.CreateOKPopupWindow(title, text, action, true);
+		resultPopupWindow.RemoveCloseButton();
 	}
 
 	public static void onCloudLoadSuccess(object sender, EventArgs args)
@@ -1245,9 +1156,7 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 	{
 		// On first launch the conflict is resolved with true and loaded without asking the player.
 		// Otherwise the flag is set so that a running LoadFromICloud keeps waiting.
-		bool flag = AJavaTools.Util.IsFirstLaunch();
-		bool flag2 = flag;
-		if (flag2)
+		if (AJavaTools.Util.IsFirstLaunch())
 		{
 			Zenmetor.Plugins.ASocial.PlayGameServices.ResolveConflict(true);
 			isResolvingCloudDataConflict = false;
@@ -1269,12 +1178,10 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 		// The reply comes from the native alert as a string. "-1" resolves with true and loads
 		// from the cloud, and "-2" resolves with false. Any other number leaves
 		// isResolvingCloudDataConflict set, which keeps LoadFromICloud's timer from running down.
-		int num = Convert.ToInt32(info);
-		int num2 = num;
-		int num3 = num2;
-		if (num3 != -1)
+		int answer = Convert.ToInt32(info);
+		if (answer != -1)
 		{
-			if (num3 == -2)
+			if (answer == -2)
 			{
 				Zenmetor.Plugins.ASocial.PlayGameServices.ResolveConflict(false);
 				isResolvingCloudDataConflict = false;
@@ -1322,26 +1229,20 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 	private void onLeaderboardScoresRetrieval(object sender, Zenmetor.Plugins.ASocial.RetrievedTopScoresLeaderboardArgs args)
 	{
 		Debug.Log("onLeaderboardScoresRetrieval");
-		bool flag = args.mLeaderboardID == "CONTRACTKILLER2_BOARD_ASSAULT_SCORE";
-		bool flag2 = flag;
-		if (flag2)
+		if (args.mLeaderboardID == "CONTRACTKILLER2_BOARD_ASSAULT_SCORE")
 		{
 			// Each board ID replaces its own list. Results for other IDs are dropped.
 			as_leaderboards = args.mLeaderboards;
 		}
 		else
 		{
-			bool flag3 = args.mLeaderboardID == "CONTRACTKILLER2_BOARD_SNIPER_SCORE";
-			bool flag4 = flag3;
-			if (flag4)
+			if (args.mLeaderboardID == "CONTRACTKILLER2_BOARD_SNIPER_SCORE")
 			{
 				ss_leaderboards = args.mLeaderboards;
 			}
 			else
 			{
-				bool flag5 = args.mLeaderboardID == "CONTRACTKILLER2_BOARD_COMBINED_SCORE";
-				bool flag6 = flag5;
-				if (flag6)
+				if (args.mLeaderboardID == "CONTRACTKILLER2_BOARD_COMBINED_SCORE")
 				{
 					cs_leaderboards = args.mLeaderboards;
 				}
@@ -1361,79 +1262,63 @@ public class Singleton : MonoBehaviour , IShopConfigProvider
 
 	private void SetGPlusButtonState()
 	{
-		bool flag = Zenmetor.Plugins.ASocial.PlayGameServices.IsPlayServicesSupportedOnDevice();
-		bool flag2 = flag;
-		if (flag2)
+		if (Zenmetor.Plugins.ASocial.PlayGameServices.IsPlayServicesSupportedOnDevice())
 		{
-			bool flag3 = go == null;
-			bool flag4 = flag3;
-			if (flag4)
+			if (gPlusButton == null)
 			{
-				go = GameObject.Find("GPButton(Clone)");
+				gPlusButton = GameObject.Find("GPButton(Clone)");
 			}
-			bool flag5 = gpc == null;
-			bool flag6 = flag5;
-			if (flag6)
+			if (gPlusController == null)
 			{
-				gpc = GameObject.Find("GPlusController(Clone)");
+				gPlusController = GameObject.Find("GPlusController(Clone)");
 			}
 			// The buttons are moved only when both objects have been found. Found objects are
 			// cached and looked up again only while null.
-			bool flag7 = go != null && gpc != null;
-			bool flag8 = flag7;
-			if (flag8)
+			if (gPlusButton != null && gPlusController != null)
 			{
 				SafehouseScreen safehouseScreen = (SafehouseScreen)UnityEngine.Object.FindObjectOfType(typeof(SafehouseScreen));
-				UIButton component = Utils.FindComponent<UIButton>(safehouseScreen.gameObject, "LeaderboardsButton");
-				UIButton component2 = Utils.FindComponent<UIButton>(safehouseScreen.gameObject, "MoreGamesButton");
-				bool isSignedIn = Zenmetor.Plugins.ASocial.PlayGameServices.IsSignedIn;
-				bool flag9 = isSignedIn;
+				UIButton leaderboardsButton = Utils.FindComponent<UIButton>(safehouseScreen.gameObject, "LeaderboardsButton");
+				UIButton moreGamesButton = Utils.FindComponent<UIButton>(safehouseScreen.gameObject, "MoreGamesButton");
 				// Exactly one of the button and the controller is active. FillMembers runs after
 				// activation.
-				if (flag9)
+				if (Zenmetor.Plugins.ASocial.PlayGameServices.IsSignedIn)
 				{
-					go.SetActiveRecursively(false);
-					gpc.SetActiveRecursively(true);
-					gpc.GetComponent<CompositeButton>().FillMembers();
+					gPlusButton.SetActiveRecursively(false);
+					gPlusController.SetActiveRecursively(true);
+					gPlusController.GetComponent<CompositeButton>().FillMembers();
 				}
 				else
 				{
-					gpc.SetActiveRecursively(false);
-					go.SetActiveRecursively(true);
-					go.GetComponent<CompositeButton>().FillMembers();
+					gPlusController.SetActiveRecursively(false);
+					gPlusButton.SetActiveRecursively(true);
+					gPlusButton.GetComponent<CompositeButton>().FillMembers();
 				}
 				// The visible control is placed beside MoreGamesButton when Facebook is logged
 				// out, and beside LeaderboardsButton when it is logged in.
-				bool flag10 = !FacebookManager.IsLoggedIn();
-				bool flag11 = flag10;
-				if (flag11)
+				if (!FacebookManager.IsLoggedIn())
 				{
-					bool isSignedIn2 = Zenmetor.Plugins.ASocial.PlayGameServices.IsSignedIn;
-					bool flag12 = isSignedIn2;
-					if (flag12)
+					if (Zenmetor.Plugins.ASocial.PlayGameServices.IsSignedIn)
 					{
-						gpc.transform.parent = component2.transform.parent;
-						gpc.transform.localPosition = component2.transform.localPosition + new Vector3(34f, 30f, 0f);
+						gPlusController.transform.parent = moreGamesButton.transform.parent;
+						gPlusController.transform.localPosition = moreGamesButton.transform.localPosition + new Vector3(34f, 30f, 0f);
 					}
 					else
 					{
-						go.transform.parent = component2.transform.parent;
-						go.transform.localPosition = component2.transform.localPosition + new Vector3(34f, 30f, 0f);
+						gPlusButton.transform.parent = moreGamesButton.transform.parent;
+						gPlusButton.transform.localPosition = moreGamesButton.transform.localPosition + new Vector3(34f, 30f, 0f);
 					}
 				}
 				else
 				{
-					bool isSignedIn3 = Zenmetor.Plugins.ASocial.PlayGameServices.IsSignedIn;
-					bool flag13 = isSignedIn3;
-					if (flag13)
+					if (Zenmetor.Plugins.ASocial.PlayGameServices.IsSignedIn)
 					{
-						gpc.transform.parent = component.transform.parent;
-						gpc.transform.localPosition = component.transform.localPosition + new Vector3(28f, 30f, 0f);
+						gPlusController.transform.parent = leaderboardsButton.transform.parent;
+						gPlusController.transform.localPosition = leaderboardsButton.transform.localPosition + new Vector3(28f, 30f, 0f);
 					}
 					else
 					{
-						go.transform.parent = component.transform.parent;
-						go.transform.localPosition = component.transform.localPosition + new Vector3(28f, 30f, 0f);
+						gPlusButton.transform.parent = leaderboardsButton.transform.parent;
+						gPlusButton.transform.localPosition = leaderboardsButton.transform.localPosition + new Vector3(28f, 30f, 0f);
 					}
 				}
 			}
