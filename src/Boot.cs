@@ -27,10 +27,10 @@ public class Boot : MonoBehaviour
 
     void SignIn(string info)
     {
-        int d;
-        d = Convert.ToInt32(info);
-        if (d == -1) { PlayGameServices.SignIn(); }
-        if (d == -2) { userChooseToSkip = true; }
+        int action;
+        action = Convert.ToInt32(info);
+        if (action == -1) { PlayGameServices.SignIn(); }
+        if (action == -2) { userChooseToSkip = true; }
     }
 
 	void Awake()
@@ -94,11 +94,11 @@ public class Boot : MonoBehaviour
             try {
                 if (Directory.Exists(Application.temporaryCachePath)) {
                     DirectoryInfo r_directory = new DirectoryInfo(Application.temporaryCachePath);
-                    foreach (DirectoryInfo info in r_directory.GetDirectories()) {
-                        Directory.Delete(info.FullName, true);
+                    foreach (DirectoryInfo subdirectory in r_directory.GetDirectories()) {
+                        Directory.Delete(subdirectory.FullName, true);
                     }
-                    foreach (FileInfo info2 in r_directory.GetFiles()) {
-                        File.Delete(info2.FullName);
+                    foreach (FileInfo file in r_directory.GetFiles()) {
+                        File.Delete(file.FullName);
                     }
                 }
             }
@@ -207,7 +207,6 @@ public class Boot : MonoBehaviour
     public IEnumerator LoadComplete()
 	{
         yield return null;
-        string locale = "zhcn";
         Strings.Locale = "zh-Hans";
         Strings.Locale = Strings.Locale;
         Zenmetor.AssetMapping.AssetMapper.Instance.Reset();

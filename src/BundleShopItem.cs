@@ -130,12 +130,12 @@ public class BundleShopItem : InventoryShopItem
 
         // Refreshes the store front if one is open with a group selected, so the bought items
         // update.
-        var cf = Object.FindObjectOfType(typeof(CK2DVStoreFrontItemContainer)) as CK2DVStoreFrontItemContainer;
-        if (null == cf)
+        var storeFront = Object.FindObjectOfType(typeof(CK2DVStoreFrontItemContainer)) as CK2DVStoreFrontItemContainer;
+        if (null == storeFront)
             return;
-        if (cf.CurGroup == null)
+        if (storeFront.CurGroup == null)
             return;
-        cf.UpdateGroup();
+        storeFront.UpdateGroup();
     }
 
     public override void Equip()

@@ -28,12 +28,12 @@ public class CK2ComboStoreFrontGroupContainer : ComboStoreFrontGroupContainer
             var target = button as CK2StoreFrontGroupButton;
             if (bringIn)
             {            
-                target.DelayNormalized = (float)Mathf.Max((float)i - state, 0.0f) / (float)groupButtons.Count;
+                target.DelayNormalized = Mathf.Max((float)i - state, 0.0f) / (float)groupButtons.Count;
                 target.BringIn();
             }
             else
             {
-                target.DelayNormalized = (float)Mathf.Max(groupButtons.Count - i - 1.0f - state, 0.0f) / (float)groupButtons.Count;
+                target.DelayNormalized = Mathf.Max(groupButtons.Count - i - 1.0f - state, 0.0f) / (float)groupButtons.Count;
                 target.FadeOut();
             }
             ++i;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class NoisePosition
 {
-    private readonly float ax;
+    private readonly float radius;
     private Vector3 source;
     private Vector3 target;
     private Vector3 current;
@@ -14,9 +14,9 @@ public class NoisePosition
     /// Target points are random inside a sphere of this radius around the origin, not around the
     /// previous point.
     /// </summary>
-    public NoisePosition(float raduis, float period)
+    public NoisePosition(float radius, float period)
     {
-        this.ax = raduis;
+        this.radius = radius;
         this.period = period;
         this.source = this.target = this.current = Vector3.zero;
     }
@@ -56,7 +56,7 @@ public class NoisePosition
 
     private Vector3 GetRandomPosition()
     {
-        var randomPosition = ax * UnityEngine.Random.insideUnitSphere;
+        var randomPosition = radius * UnityEngine.Random.insideUnitSphere;
         return randomPosition;
     }
 }

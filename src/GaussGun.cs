@@ -42,14 +42,14 @@ public class GaussGun : MonoBehaviour
 
     public static GaussGun Create(Weapon.EType gaussGunType)
     {
-        var GGObject = new GameObject(Config[gaussGunType].HolderName);
-        var GG = GGObject.AddComponent<GaussGun>();
+        var holderObject = new GameObject(Config[gaussGunType].HolderName);
+        var gaussGun = holderObject.AddComponent<GaussGun>();
 
         // The type must be set before Start, because LoadEffects reads Config[_gaussGunType].
         // Unity runs Start after AddComponent returns, so setting it here is early enough.
-        GG.SetType(gaussGunType);
+        gaussGun.SetType(gaussGunType);
 
-        return GG;
+        return gaussGun;
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ public class ICloud
 	private bool _isSynchronizationInProgress = false;
 	private OnSaveCompleteDelegate _onSaveCompleteDelegate = null;
 	private OnLoadCompleteDelegate _onLoadCompleteDelegate = null;
-	private OnRemoteFileFindCompleteDelegate _onRemoveFileFindCompleteDelegate = null;
+	private OnRemoteFileFindCompleteDelegate _onRemoteFileFindCompleteDelegate = null;
 
 	private string _localFindFilename = string.Empty;
 	private string _localSaveFilename = string.Empty;
@@ -93,9 +93,9 @@ public class ICloud
 		{
 			remotePath = result.Path;
 		}
-		if (_onRemoveFileFindCompleteDelegate != null)
+		if (_onRemoteFileFindCompleteDelegate != null)
 		{
-			_onRemoveFileFindCompleteDelegate(_localFindFilename, remotePath, result.Exists);
+			_onRemoteFileFindCompleteDelegate(_localFindFilename, remotePath, result.Exists);
 		}
 	}
 	
@@ -208,7 +208,7 @@ public class ICloud
 		// Only the latest request is kept; an earlier pending check reports under the newer
 		// filename.
 		_localFindFilename = filename;
-		_onRemoveFileFindCompleteDelegate = callback;
+		_onRemoteFileFindCompleteDelegate = callback;
 		FileManager.FindFilePathInCloud(filename, OnFindRemoteFileComplete);
 	}
 

@@ -154,11 +154,11 @@ public class InsufficientFunds : MonoBehaviour {
 		Debug.Log("payTime = " + Boot.payTime);
 
 		LocalizationComponent tDoYouWant = Utils.FindComponent<LocalizationComponent>(transform, "DoYouWant");
-		tDoYouWant.SetStringFormat(tDoYouWant.Id, new object[]{_nearestOffer.GetPrice(), Utils.SplitWithCommas(Mathf.RoundToInt((float)_nearestOffer.amount)), _localizedCurrency,_payTime});
+		tDoYouWant.SetStringFormat(tDoYouWant.Id, new object[]{_nearestOffer.GetPrice(), Utils.SplitWithCommas(Mathf.RoundToInt(_nearestOffer.amount)), _localizedCurrency,_payTime});
 
 
 		offerPrice = (int)_nearestOffer.GetPrice();
-		offerAmount =  Utils.SplitWithCommas(Mathf.RoundToInt((float)_nearestOffer.amount));
+		offerAmount =  Utils.SplitWithCommas(Mathf.RoundToInt(_nearestOffer.amount));
 
 		InitOffer(offerTransform, _nearestOffer);
 		switch (list.Count) {
@@ -200,7 +200,7 @@ public class InsufficientFunds : MonoBehaviour {
 	
 	private void InitOffer(Transform offer, CurrencyShopItem item) {
 		LocalizationComponent tNC = Utils.FindComponent<LocalizationComponent>(offer, "NCurrency");
-		int nCurrency = Mathf.RoundToInt((float)item.amount);
+		int nCurrency = Mathf.RoundToInt(item.amount);
 		tNC.SetStringFormat(tNC.Id, new object[]{Utils.SplitWithCommas(nCurrency), string.Empty});
 
 		Transform iconT;

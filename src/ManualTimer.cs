@@ -9,7 +9,7 @@ public class ManualTimer
     private float _timeSec;
     private float _timeSecTotal;
 
-    private bool _isTimer;
+    private bool _isRunning;
 
     public float CurrentTime { get { return _timeSec; } }
     public float TotalTime { get { return _timeSecTotal; } }
@@ -22,14 +22,14 @@ public class ManualTimer
     
     public void Start(float timeSec)
     {
-        _isTimer = true;
+        _isRunning = true;
         _timeSecTotal = timeSec;
         _timeSec = 0;
     }
 
     public void Update(float deltaTimeSec)
     {
-        if (!_isTimer)
+        if (!_isRunning)
             return;
 
         _timeSec += deltaTimeSec;
@@ -51,7 +51,7 @@ public class ManualTimer
     {
         _timeSec = 0;
         _timeSecTotal = 0;
-        _isTimer = false;
+        _isRunning = false;
     }
 
     /// <summary>

@@ -119,7 +119,7 @@ public partial class Player : MonoBehaviour
     /// <summary>
     /// Normalised against 100, matching MAX_HP: 50 HP gives 0.5.
     /// </summary>
-    public float HPNormalized => _hp / 100f;
+    public float HPNormalized => _hp / MAX_HP;
 
     public void RestoreHP()
     {

@@ -249,9 +249,9 @@ public class PostGameplayEvents : MonoBehaviour
         Transform titleTransform = fkcLevelUpWindow.transform.parent.FindChild("Title");
         if (null != titleTransform)
         {
-            Vector3 name = titleTransform.position;
-            name.y += 8.0f;
-            titleTransform.position = name;
+            Vector3 titlePosition = titleTransform.position;
+            titlePosition.y += 8.0f;
+            titleTransform.position = titlePosition;
         }
 
         fkcLevelUpWindow.AddOkButtonAction(ShowSpecialOfferWindowPatchForCanada);
@@ -312,8 +312,8 @@ public class PostGameplayEvents : MonoBehaviour
     /// </summary>
     private void ShowEndlessSpecial()
     {
-        AudioClip structureDestroyed = AssetBundles.Load("Assets/Sounds/Player/endless_victory.wav") as AudioClip;
-        Singleton.Sound.Play(structureDestroyed);
+        AudioClip victorySound = AssetBundles.Load("Assets/Sounds/Player/endless_victory.wav") as AudioClip;
+        Singleton.Sound.Play(victorySound);
 
         _specialResults = Utils.LoadAndInstantiateFromAssetBundles("Assets/GUI/Prefabs/Endless/SpecialEventResults.prefab");
 		
@@ -387,15 +387,15 @@ public class PostGameplayEvents : MonoBehaviour
             GUIUtils.MakeInvisible(this._specialResultsSet1);
             // The Next button sits under set 1, which was just hidden, so it is shown again here.
             GUIUtils.MakeVisible(nextButtonSet1);
-            CompositeButton component = nextButtonSet1.GetComponent<CompositeButton>();
-            component.SetCaptionText("OK");
+            CompositeButton buttonSet1 = nextButtonSet1.GetComponent<CompositeButton>();
+            buttonSet1.SetCaptionText("OK");
             GUIUtils.HookButton(nextButtonSet1, () => popup.Close());
 
-            Transform transform = Utils.FindTransform(this._specialResults.transform, "Score");
-            Vector3 localPosition = transform.localPosition;
+            Transform scoreTransform = Utils.FindTransform(this._specialResults.transform, "Score");
+            Vector3 localPosition = scoreTransform.localPosition;
             // With no reward lists, the score is centred vertically.
             localPosition.y = 0.0f;
-            transform.localPosition = localPosition;
+            scoreTransform.localPosition = localPosition;
         }
     }
 

@@ -67,10 +67,10 @@ public class SVStoreFrontItemContainer : StoreFrontItemContainer {
     public void ScrollToItem(StoreFrontItem item) {
         var i = 0;
         for (; i < _list.Count; i++) {
-            var iu = _list.GetItem(i);
-            var co = iu.transform.GetChild(0);
-            var st = co.GetComponent<StoreFrontItem>();
-            if (st == item) {
+            var listItem = _list.GetItem(i);
+            var child = listItem.transform.GetChild(0);
+            var storeFrontItem = child.GetComponent<StoreFrontItem>();
+            if (storeFrontItem == item) {
                 break;
             }
         }
@@ -87,9 +87,9 @@ public class SVStoreFrontItemContainer : StoreFrontItemContainer {
     private void SyncAddItem(ShopConfigItem addedItem) {
         var prefabObject = GetPrefabFromCache(addedItem.prefab);
         var prefabInstance = Instantiate(prefabObject) as GameObject;
-        var itemPackageBase = prefabInstance.GetComponent<StoreFrontItem>();
-        itemPackageBase.Init(addedItem);
-        AddItem(itemPackageBase);
+        var storeFrontItem = prefabInstance.GetComponent<StoreFrontItem>();
+        storeFrontItem.Init(addedItem);
+        AddItem(storeFrontItem);
     }
 
     /// <summary>

@@ -70,23 +70,23 @@ public class SafeHouseScene : MonoBehaviour
     /// </summary>
     elementState LoadSettingData(XmlNodeList Nodes)
     {
-        elementState rez;
+        elementState state;
 
-        rez = new elementState();
-        rez.enable = false;
-        rez.speed = 0.0f;
+        state = new elementState();
+        state.enable = false;
+        state.speed = 0.0f;
 
         if (Nodes.Count > 0)
         {
             // The check ignores case, and any value other than true counts as disabled.
-            rez.enable = XmlHelper.GetStringAttribute(Nodes[0], "enable").ToLower().Equals("true");
-            if (rez.enable)
+            state.enable = XmlHelper.GetStringAttribute(Nodes[0], "enable").ToLower().Equals("true");
+            if (state.enable)
             {
-                rez.speed = float.Parse(XmlHelper.GetStringAttribute(Nodes[0], "info"), System.Globalization.CultureInfo.InvariantCulture);
+                state.speed = float.Parse(XmlHelper.GetStringAttribute(Nodes[0], "info"), System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
-        return rez;
+        return state;
     }
 
     void LoadSafehouseSettings()

@@ -54,8 +54,8 @@ public class SafehouseScreen : ScreenBase
         // effects on later won't bring it back until the screen is rebuilt.
         if(!Singleton.Quality.GUIEffects)
         {
-            var glowTransform = Utils.FindComponent<PackedSprite>(backgroundTransform, "Glow");
-            Destroy(glowTransform.gameObject);
+            var glowSprite = Utils.FindComponent<PackedSprite>(backgroundTransform, "Glow");
+            Destroy(glowSprite.gameObject);
         }
 
         _endlessButton = Utils.FindComponent<UIButton>(transform, "EndlessButton");
@@ -113,13 +113,11 @@ public class SafehouseScreen : ScreenBase
         // and also scaled to zero, so they stay hidden even if something re-activates them.
         if(!PlayGameServices.IsPlayServicesSupportedOnDevice())
         {
-            var achiPosition = Utils.FindTransform(transform, "LeaderboardsButton");
-            var achiievmntsPos = new Vector3(0.0f, 0.0f, 0.0f);
-            if (achiPosition != null)
+            var leaderboardsPosition = Utils.FindTransform(transform, "LeaderboardsButton");
+            if (leaderboardsPosition != null)
             {
-                achiPosition.gameObject.SetActiveRecursively(false);
-                achiPosition.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-                achiievmntsPos = achiPosition.localPosition;
+                leaderboardsPosition.gameObject.SetActiveRecursively(false);
+                leaderboardsPosition.localScale = new Vector3(0.0f, 0.0f, 0.0f);
             }
 
             // This lookup is not null-checked; it needs LeaderboardsButton to exist, or it throws
@@ -127,16 +125,13 @@ public class SafehouseScreen : ScreenBase
             var achPosition =
                 Utils.FindTransform(transform, "LeaderboardsButton").parent.FindChild("AchievementsButton");
 
-            var achPozition = new Vector3(0.0f, 0.0f, 0.0f);
             if (achPosition != null)
             {
                 achPosition.gameObject.SetActiveRecursively(false);                
                 achPosition.localScale = new Vector3(0.0f, 0.0f, 0.0f);                
-                achPozition = achPosition.localPosition;
             }
             var iCloudposition = Utils.FindTransform(transform, "ICloudButton");
 
-            var icloudPosition = new Vector3(0.0f, 0.0f, 0.0f);
             if (iCloudposition != null)
             {
                 iCloudposition.gameObject.SetActiveRecursively(false);
@@ -151,19 +146,19 @@ public class SafehouseScreen : ScreenBase
             {
                 var position = Utils.FindTransform(transform, "MoreGamesButton");
 
-                var mggPossition = new Vector3(0.0f, 0.0f, 0.0f);
+                var moreGamesLocalPosition = new Vector3(0.0f, 0.0f, 0.0f);
                 if (position != null)
                 {
                     position.gameObject.SetActiveRecursively(false);
                     position.localScale = new Vector3(0.0f, 0.0f, 0.0f);
-                    mggPossition = position.localPosition;
+                    moreGamesLocalPosition = position.localPosition;
                 }
 
                 // On this store build the chat button takes the iCloud slot and iCloud takes the
                 // freed MoreGames slot; the chat button is assigned first because it reads
                 // iCloud's position before that position changes.
                 zenmetorChatButton.transform.localPosition = iCloudButton.transform.localPosition;
-                iCloudButton.transform.localPosition = mggPossition;
+                iCloudButton.transform.localPosition = moreGamesLocalPosition;
 
             }
             var googlePlayButtonUi = Utils.LoadAndInstantiateFromAssetBundles("Assets/GUI/Prefabs/Android/GPButton.prefab");
@@ -191,16 +186,16 @@ public class SafehouseScreen : ScreenBase
         {
             moreGamesPosition.localPosition = moreGamesPosition.localPosition + new Vector3(-55f, 0f, 0f);
         }
-        var shareButtonPosition = Utils.FindTransform(transform, "ZenmetorChatButton");
-        if (shareButtonPosition != null)
+        var chatButtonPosition = Utils.FindTransform(transform, "ZenmetorChatButton");
+        if (chatButtonPosition != null)
         {
-            shareButtonPosition.localPosition = shareButtonPosition.localPosition + new Vector3(-75f,0f,0f);
+            chatButtonPosition.localPosition = chatButtonPosition.localPosition + new Vector3(-75f,0f,0f);
         }
         // The chat button is shifted 75 units left and then hidden and scaled to zero anyway.
-        if (shareButtonPosition != null)
+        if (chatButtonPosition != null)
         {
-            shareButtonPosition.gameObject.SetActiveRecursively(false);
-            shareButtonPosition.localScale = Vector3.zero;
+            chatButtonPosition.gameObject.SetActiveRecursively(false);
+            chatButtonPosition.localScale = Vector3.zero;
         }
         Singleton.MissionManager.MakeConsistent();
 
@@ -469,18 +464,18 @@ public class SafehouseScreen : ScreenBase
     /// </summary>
     private static void SetNewCountBadge(Transform countLabelOffset, int count)
     {
-        var b1 = countLabelOffset.FindChild("RedBadge1").gameObject;
-        var b2 = countLabelOffset.FindChild("RedBadge2").gameObject;
+        var badge1 = countLabelOffset.FindChild("RedBadge1").gameObject;
+        var badge2 = countLabelOffset.FindChild("RedBadge2").gameObject;
 
         if (count < 1)
         {
-            b1.SetActiveRecursively(false);
-            b2.SetActiveRecursively(false);
+            badge1.SetActiveRecursively(false);
+            badge2.SetActiveRecursively(false);
             return;
         }
 
-        b1.SetActiveRecursively(count < 10);
-        b2.SetActiveRecursively(count >= 10);
+        badge1.SetActiveRecursively(count < 10);
+        badge2.SetActiveRecursively(count >= 10);
 
         if (count < 10)
         {

@@ -79,12 +79,12 @@ public class XMLConfigurator : MonoBehaviour {
     public virtual void PopulateFieldFromAttribute(
         string componentName, string fieldName, XmlNode attribute) {
 
-        var executingAssembly = Assembly.GetExecutingAssembly();
-        var type = executingAssembly.GetType(componentName);
+        var assembly = Assembly.GetExecutingAssembly();
+        var type = assembly.GetType(componentName);
         if (type == null) {
-            executingAssembly = Assembly.GetAssembly(typeof (Object));
-            type = executingAssembly.GetType("UnityEngine." + componentName);
-            Log("assembly: " + executingAssembly);
+            assembly = Assembly.GetAssembly(typeof (Object));
+            type = assembly.GetType("UnityEngine." + componentName);
+            Log("assembly: " + assembly);
         }
 
         if (type != null) {
@@ -168,9 +168,9 @@ public class XMLConfigurator : MonoBehaviour {
                 var fieldInfo = type.GetField(fieldName);
                 if (fieldInfo != null) {
                     Log("fieldInfo.FieldType: " + fieldInfo.FieldType);
-                    var attributeValueObj = DeserializeFromNode(child, fieldInfo.FieldType);
-                    if (attributeValueObj != null) {
-                        fieldInfo.SetValue(component, attributeValueObj);
+                    var childValueObj = DeserializeFromNode(child, fieldInfo.FieldType);
+                    if (childValueObj != null) {
+                        fieldInfo.SetValue(component, childValueObj);
                     }
                 }
             }
@@ -180,10 +180,10 @@ public class XMLConfigurator : MonoBehaviour {
     public virtual void PopulateFromChildNodes(XmlNode node) {
         foreach (XmlNode child in node.ChildNodes) {
             Log("child: " + child.Name);
-            var splitAttributeName = child.Name.Split('.');
-            if (splitAttributeName.Length == 2) {
-                var componentName = splitAttributeName[0];
-                var fieldName = splitAttributeName[1];
+            var splitChildName = child.Name.Split('.');
+            if (splitChildName.Length == 2) {
+                var componentName = splitChildName[0];
+                var fieldName = splitChildName[1];
                 Log("componentName: " + componentName);
                 Log("fieldName: " + fieldName);
                 PopulateFieldFromChildNode(componentName, fieldName, child);

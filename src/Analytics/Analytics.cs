@@ -62,7 +62,7 @@ public static class Analytics
         AnalyticsFlurry.LogEvent("IAP_COMPLETED", Parameters("ProductId", item.productId, "Amount", ((int)item.amount).ToString(),
             "Currency", item.currency, "InMission", isInMission.ToString()));
         // Revenue in cents.
-        Zenmetor.Kontagent.Kontagent.RevenueTracking(Mathf.RoundToInt((float)item.GetPrice() * 100f));
+        Zenmetor.Kontagent.Kontagent.RevenueTracking(Mathf.RoundToInt(item.GetPrice() * 100f));
     }
 
     public static void LogIAPFailed(CurrencyShopItem item, bool isInMission, bool isVGP)

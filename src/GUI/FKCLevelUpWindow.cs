@@ -29,9 +29,9 @@ public class FKCLevelUpWindow : MonoBehaviour
         }
     }
 
-    public void AddOkButtonAction(Action a)
+    public void AddOkButtonAction(Action action)
     {
-        GUIUtils.HookButton(_okButton, a);
+        GUIUtils.HookButton(_okButton, action);
     }
 
     public void SetContent(GameObject content)

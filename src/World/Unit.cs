@@ -60,14 +60,14 @@ public class Unit : MonoBehaviour, IHitTarget
         _mind.OnAnimationComplete(false, animName);
     }
 
-    public void OnHit(HitParams p)
+    public void OnHit(HitParams hitParams)
     {
-        ApplyDamage(p.Damage);
+        ApplyDamage(hitParams.Damage);
     }
 
-    public void OnBlow(HitParams p)
+    public void OnBlow(HitParams hitParams)
     {
-        ApplyDamage(p.Damage);
+        ApplyDamage(hitParams.Damage);
     }
 
     private void ApplyDamage(float damage)

@@ -93,9 +93,9 @@ public class World : MonoBehaviour
         return _challengesCompletedInGameplay;
     }
 
-    public void PlayerWasHitSomethingWithKnife(Unit target, HitParams p)
+    public void PlayerWasHitSomethingWithKnife(Unit target, HitParams hitParams)
     {
-        target.OnHit(p);
+        target.OnHit(hitParams);
         Debug.Log("Knife hit " + target.name + (target.IsNeutralized() ? ", neutralized" : ""));
     }
 }
