@@ -3,7 +3,7 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 (the boot, device and editor paths) and J2 (the game services' start and teardown).</summary>
+/// <summary>The boot (the device and editor paths) and the game services' start and teardown.</summary>
 public class BootTests : GameTest
 {
     private static int PlayerStat(string name)
@@ -64,7 +64,7 @@ public class BootTests : GameTest
         Assert.False(ANotificationManager.IsEnabled());
         Assert.False(Singleton.GameOptions.NotificationsEnable.Get());
 
-        // J9: the answer is the device's. A new process on a fresh device starts with notifications
+        // The answer is the device's. A new process on a fresh device starts with notifications
         // on; one on this device keeps the No.
         string device = Application.persistentDataPath;
         NewProcessOn(device + "-other");

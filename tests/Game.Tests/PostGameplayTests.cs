@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12: the popups after a mission and what follows once the last one closes.</summary>
-public class J12PostGameplayTests : GameTest
+/// <summary>The popups after a mission and what follows once the last one closes.</summary>
+public class PostGameplayTests : GameTest
 {
     private static void EndSpecialRun(int score)
     {

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16: the gauss gun's shot through every live enemy near its line, and its effects.</summary>
-public class J16GaussGunTests : GameTest
+/// <summary>The gauss gun's shot through every live enemy near its line, and its effects.</summary>
+public class GaussGunTests : GameTest
 {
     /// <summary>A unit whose chest (1.3 above its feet) is at x, 0, z.</summary>
     private static Unit UnitWithChestAt(float x, float z)

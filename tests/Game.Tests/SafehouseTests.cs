@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using Zenmetor.AssetBundles;
 
-/// <summary>J11: the safehouse screen and its scene.</summary>
-public class J11SafehouseTests : GameTest
+/// <summary>The safehouse screen and its scene.</summary>
+public class SafehouseTests : GameTest
 {
     private static SafehouseScreen OpenSafehouse(string quality = "HIGH")
     {

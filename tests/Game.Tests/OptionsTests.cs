@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J9: the options, their quiet fade, the violence setting and the game volume reply.</summary>
-public class J9OptionsTests : GameTest
+/// <summary>The options, their quiet fade, the violence setting and the game volume reply.</summary>
+public class OptionsTests : GameTest
 {
     private static void GameVolumeReply(string volume)
     {

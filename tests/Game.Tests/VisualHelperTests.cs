@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J19: bullet trail, scrolling bullet texture, enemy shadow, noise and frame rate.</summary>
-public class J19VisualHelperTests : GameTest
+/// <summary>Bullet trail, scrolling bullet texture, enemy shadow, noise and frame rate.</summary>
+public class VisualHelperTests : GameTest
 {
     [Fact]
     public void ABlinkedTrailSlidesItsSegmentToTheEndPointAndHidesWhenTheFlightEnds()

@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J3: the back key, as Singleton.Update handles its key-up.</summary>
-public class J3BackKeyTests : GameTest
+/// <summary>The back key, as Singleton.Update handles its key-up.</summary>
+public class BackKeyTests : GameTest
 {
     private const string ExitGame = "com.unity3d.player.UnityPlayer.currentActivity.ExitGame()";
 

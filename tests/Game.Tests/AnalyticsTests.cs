@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23: the Flurry queue, tutorial analytics, Kontagent argument lists and app tracking milestones.</summary>
-public class J23AnalyticsTests : GameTest
+/// <summary>The Flurry queue, tutorial analytics, Kontagent argument lists and app tracking milestones.</summary>
+public class AnalyticsTests : GameTest
 {
     private static int LogCount(string text)
     {

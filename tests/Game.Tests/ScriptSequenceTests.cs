@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J21: the script sequences config, its waves, sequences, tasks and spawn nodes.</summary>
-public class J21ScriptSequenceTests : GameTest
+/// <summary>The script sequences config, its waves, sequences, tasks and spawn nodes.</summary>
+public class ScriptSequenceTests : GameTest
 {
     private static NavigationNode Node(string name, float x)
     {

@@ -4,8 +4,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5: the shop config as Singleton loads it (Stores, StoresOverride, new ranges, hidden items, bundles).</summary>
-public class J5ShopConfigTests : GameTest
+/// <summary>The shop config as Singleton loads it (Stores, StoresOverride, new ranges, hidden items, bundles).</summary>
+public class ShopConfigTests : GameTest
 {
     private static T Item<T>(string id) where T : ShopConfigItem
     {

@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J22: XMLConfigurator sets an object's components from a Resources XML node (XMLCache).</summary>
-public class J22XMLConfiguratorTests : GameTest
+/// <summary>XMLConfigurator sets an object's components from a Resources XML node (XMLCache).</summary>
+public class XMLConfiguratorTests : GameTest
 {
     private const string Units = "<units><unit id=\"boss\" Unit.HP=\"150.5\" Rigidbody.mass=\"2.5\" HP=\"1\" Unit.HP.x=\"1\">"
         + "<Unit.ChestOffset><x>0</x><y>2</y><z>0.5</z></Unit.ChestOffset></unit>"

@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J25: the named loggers, the debug log switch, the Android activity call and ManualTimer.</summary>
-public class J25UtilitiesTests : GameTest
+/// <summary>The named loggers, the debug log switch, the Android activity call and ManualTimer.</summary>
+public class UtilitiesTests : GameTest
 {
     [Fact]
     public void LoggersUseTheirNamesDebugLogsOnlyInDebugModeAndTheActivityIsCalled()

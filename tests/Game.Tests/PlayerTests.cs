@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J4: the player's profile and economy, kept in the save.</summary>
-public class J4PlayerTests : GameTest
+/// <summary>The player's profile and economy, kept in the save.</summary>
+public class PlayerTests : GameTest
 {
     private const string SeenEndlessKey = "Endless.HasSeenEndlessOnUnlockLevel";
 

@@ -5,10 +5,10 @@ using Zenmetor.Plugins.ASocial;
 using Status = Zenmetor.Plugins.ASocial.FacebookEventArgs.FaceBookLoginStatus;
 using Board = System.Collections.Generic.List<Zenmetor.Plugins.ASocial.PlayGameServices.RetrievedTopLeaderboard>;
 
-/// <summary>J14: social and video ads (Singleton's Facebook, video ads, leaderboard and Play Games handlers).</summary>
-public class J14SocialTests : GameTest
+/// <summary>Social and video ads (Singleton's Facebook, video ads, leaderboard and Play Games handlers).</summary>
+public class SocialTests : GameTest
 {
-    public J14SocialTests()
+    public SocialTests()
     {
         Singleton.Instance.GetType();
         Login(Status.FAILED);
@@ -25,7 +25,7 @@ public class J14SocialTests : GameTest
     public void PlayGamesConnectionShowsTheControllerBesideTheRightButton()
     {
         PlayGameServices.Supported = true;
-        Transform screen = J13CloudSaveTests.Safehouse();
+        Transform screen = CloudSaveTests.Safehouse();
         GameObject button = GameObject.Find("GPButton(Clone)");
         GameObject controller = GameObject.Find("GPlusController(Clone)");
         Vector3 moreGames = screen.FindChild("MoreGamesButton").localPosition;
@@ -75,9 +75,9 @@ public class J14SocialTests : GameTest
         Login(Status.FAILED);
 
         Board assault = new Board(), sniper = new Board(), combined = new Board();
-        Scores(J7InAppPurchaseTests.GameLiteral("_BOARD_ASSAULT_SCORE"), assault);
-        Scores(J7InAppPurchaseTests.GameLiteral("_BOARD_SNIPER_SCORE"), sniper);
-        Scores(J7InAppPurchaseTests.GameLiteral("_BOARD_COMBINED_SCORE"), combined);
+        Scores(InAppPurchaseTests.GameLiteral("_BOARD_ASSAULT_SCORE"), assault);
+        Scores(InAppPurchaseTests.GameLiteral("_BOARD_SNIPER_SCORE"), sniper);
+        Scores(InAppPurchaseTests.GameLiteral("_BOARD_COMBINED_SCORE"), combined);
         Scores("OTHER_BOARD", new Board());
         Assert.Same(assault, Singleton.as_leaderboards);
         Assert.Same(sniper, Singleton.ss_leaderboards);

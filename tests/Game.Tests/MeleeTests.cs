@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J18: the melee kill weapons of the Weapons config, their uses on the player, and magazines.</summary>
-public class J18MeleeTests : GameTest
+/// <summary>The melee kill weapons of the Weapons config, their uses on the player, and magazines.</summary>
+public class MeleeTests : GameTest
 {
     [Fact]
     public void MeleeWeaponsComeFromTheConfigCountTheirUsesOnThePlayerAndLoadTheirResources()

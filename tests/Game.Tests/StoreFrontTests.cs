@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J8: the store front, its item list and its combo group buttons.</summary>
-public class J8StoreFrontTests : GameTest
+/// <summary>The store front, its item list and its combo group buttons.</summary>
+public class StoreFrontTests : GameTest
 {
     private static Transform OpenStore()
     {

@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J17: the throwing knife, shown in the hand by its holder and thrown at a unit's chest.</summary>
-public class J17KnifeTests : GameTest
+/// <summary>The throwing knife, shown in the hand by its holder and thrown at a unit's chest.</summary>
+public class KnifeTests : GameTest
 {
     private Knife _knife;
     private GameObject _knifeObject;

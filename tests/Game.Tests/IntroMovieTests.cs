@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using Zenmetor.Plugins.AZalvodor;
 
-/// <summary>J24: the intro movie scene plays its movie and goes on to the tutorial.</summary>
-public class J24IntroMovieTests : GameTest
+/// <summary>The intro movie scene plays its movie and goes on to the tutorial.</summary>
+public class IntroMovieTests : GameTest
 {
     [Fact]
     public void SetDataPlaysTheMovieAndReportsCompleteAndStartGoesOnToTheTutorialSequence()

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6: buying items, the insufficient-funds offers, the item kinds, bundles and real-money items.</summary>
-public class J6BuyingTests : GameTest
+/// <summary>Buying items, the insufficient-funds offers, the item kinds, bundles and real-money items.</summary>
+public class BuyingTests : GameTest
 {
     private static T Item<T>(string id) where T : ShopConfigItem
     {

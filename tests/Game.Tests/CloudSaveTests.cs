@@ -4,10 +4,10 @@ using UnityEngine;
 using Xunit;
 using Zenmetor.Plugins.ASocial;
 
-/// <summary>J13: cloud save (ICloud and its popup, Singleton's cloud load and conflict, Boot's sign-in).</summary>
-public class J13CloudSaveTests : GameTest
+/// <summary>Cloud save (ICloud and its popup, Singleton's cloud load and conflict, Boot's sign-in).</summary>
+public class CloudSaveTests : GameTest
 {
-    public J13CloudSaveTests()
+    public CloudSaveTests()
     {
         FileManager.Unanswered = false;
         PlayGameServices.Supported = true;

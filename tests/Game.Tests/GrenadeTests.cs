@@ -1,8 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J15: the player's grenades, thrown from the player controller, and their pool.</summary>
-public class J15GrenadeTests : GameTest
+/// <summary>The player's grenades, thrown from the player controller, and their pool.</summary>
+public class GrenadeTests : GameTest
 {
     private static Unit UnitAt(float x)
     {

@@ -8,8 +8,8 @@ using Xunit;
 using Zenmetor.Plugins.AInAppPurchase;
 using Zenmetor.Plugins.AZalvodor;
 
-/// <summary>J7: in-app purchases (IAPLoading, Boot's SDK callbacks, AndroidReceiver on "Singleton").</summary>
-public class J7InAppPurchaseTests : GameTest
+/// <summary>In-app purchases (IAPLoading, Boot's SDK callbacks, AndroidReceiver on "Singleton").</summary>
+public class InAppPurchaseTests : GameTest
 {
     /// <summary>The game's string literal with this ending (ids are read, not retyped).</summary>
     public static string GameLiteral(string suffix)

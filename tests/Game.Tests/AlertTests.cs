@@ -2,8 +2,8 @@ using NAI;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J20: a unit's mind running the alert executor.</summary>
-public class J20AlertTests : GameTest
+/// <summary>A unit's mind running the alert executor.</summary>
+public class AlertTests : GameTest
 {
     private static Unit WalkingUnit()
     {

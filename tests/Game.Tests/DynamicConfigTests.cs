@@ -2,8 +2,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J10: the dynamic config, from its default or its downloaded copy.</summary>
-public class J10DynamicConfigTests : GameTest
+/// <summary>The dynamic config, from its default or its downloaded copy.</summary>
+public class DynamicConfigTests : GameTest
 {
     [Fact]
     public void LoadReadsTheVarsReviveCostsInOrderGiftTriggersAndLocalizedRewards()
